@@ -1,0 +1,248 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Security.Permissions;
+
+namespace IvyCoreBridge
+{
+    public class IAppCore : IDisposable
+    {
+        private unsafe IAppCoreUnmanaged* m_impl;
+
+        GCHandle delegateHandle_connection;
+        GCHandle delegateHandle_added;
+        GCHandle delegateHandle_deleted;
+        GCHandle delegateHandle_keyboard;
+
+        #region EventDelegate
+        private delegate void ConnectionEventDelegate(NATIVEEVENTS e);
+        private ConnectionEventDelegate nativeCallback_connection;
+        void connectionEventHandler(NATIVEEVENTS e)
+        {
+            // A plain numeric cast, so each ConnectionEventType value must equal its NATIVEEVENTS
+            // counterpart.
+            ConnectionEventType evt_delegated = (ConnectionEventType)e;
+            raise_ConnectionEvent(this, new ConnectionEventArgs(evt_delegated));
+        }
+
+        private unsafe delegate void DiscoveryEventDelegate(global::TVInfo* tv);
+        private DiscoveryEventDelegate nativeCallback_added;
+        unsafe void addedEventHandler(global::TVInfo* tv)
+        {
+            TVInfo _tv = new TVInfo();
+            IntPtr ptr = new IntPtr(tv); 
+            _tv =  (TVInfo)Marshal.PtrToStructure(ptr, typeof(TVInfo));
+
+            // These fields are read at fixed byte offsets into the native structure, replacing
+            // what PtrToStructure produced for them: Port at 640, Type at 644, TTX at 648, MHP at
+            // 649, SupportFunction at 652, ModelYear at 656, DeviceType at 660. The offsets must
+            // match the native layout.
+            _tv.DeviceType = *(Int32*)(((UInt32)tv + 660));
+            // A single byte, where any nonzero value counts as true.
+            _tv.MHP = (*(byte*)(((UInt32)tv + 649))) != 0;
+            _tv.ModelYear = *(Int32*)(((UInt32)tv + 656));
+            _tv.Port = *(Int32*)(((UInt32)tv + 640));
+            _tv.SupportFunction = *(Int32*)(((UInt32)tv + 652));
+            _tv.TTX = (*(byte*)(((UInt32)tv + 648))) != 0;
+            _tv.Type = *(Int32*)(((UInt32)tv + 644));
+            raise_TVAddedEvent(this, new DiscoveryEventArgs(_tv));
+        }
+
+        private DiscoveryEventDelegate nativeCallback_deleted;
+        unsafe void deletedEventHandler(global::TVInfo* tv)
+        {
+            TVInfo _tv = new TVInfo();
+            IntPtr ptr = new IntPtr(tv);
+            _tv = (TVInfo)Marshal.PtrToStructure(ptr, typeof(TVInfo));
+
+            // Same offsets as in addedEventHandler; change both together.
+            _tv.DeviceType = *(Int32*)(((UInt32)tv + 660));
+            _tv.MHP = (*(byte*)(((UInt32)tv + 649))) != 0;
+            _tv.ModelYear = *(Int32*)(((UInt32)tv + 656));
+            _tv.Port = *(Int32*)(((UInt32)tv + 640));
+            _tv.SupportFunction = *(Int32*)(((UInt32)tv + 652));
+            _tv.TTX = (*(byte*)(((UInt32)tv + 648))) != 0;
+            _tv.Type = *(Int32*)(((UInt32)tv + 644));
+            raise_TVDeletedEvent(this, new DiscoveryEventArgs(_tv));
+        }
+
+        private unsafe delegate void KeyboardEventDelegate(KEYBOARDEVENTS k, std.v* m);
+        private KeyboardEventDelegate nativeCallback_keyboard;
+        #endregion 
+
+        #region EventHandler
+        public event ConnectionEventHandler ConnectionEvent;
+        public delegate void ConnectionEventHandler(IAppCore sender, ConnectionEventArgs args);
+        protected void raise_ConnectionEvent(IAppCore sender, ConnectionEventArgs args)
+        {
+            // Copy to a local first, so an unsubscribe between the null check and the call cannot
+            // leave a null delegate to invoke.
+            ConnectionEventHandler handler = ConnectionEvent;
+            if (handler != null)
+                handler(sender, args);
+        }
+        /// <summary>
+        /// The bool crosses the native boundary as one byte.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool IsInitialized()
+        {
+            bool result = Module1.hl(this.m_impl);
+            return result;
+        }
+
+        public event DiscoveryEventHandler TVAddedEvent;
+        public delegate void DiscoveryEventHandler(IAppCore sender, DiscoveryEventArgs args);
+        protected void raise_TVAddedEvent(IAppCore sender, DiscoveryEventArgs args)
+        {
+            DiscoveryEventHandler handler = TVAddedEvent;
+            if (handler != null)
+                handler(sender, args);
+        }
+
+        public event DiscoveryEventHandler TVDeletedEvent;
+        protected void raise_TVDeletedEvent(IAppCore sender, DiscoveryEventArgs args)
+        {
+            DiscoveryEventHandler handler = TVDeletedEvent;
+            if (handler != null)
+                handler(sender, args);
+        }
+
+        public event KeyboardEventHandler KeyboardEvent;
+        public delegate void KeyboardEventHandler(IAppCore sender, KeyboardEventArgs args);
+        protected void raise_KeyboardEvent(IAppCore sender, KeyboardEventArgs args)
+        {
+            KeyboardEventHandler handler = KeyboardEvent;
+            if (handler != null)
+                handler(sender, args);
+        }
+        #endregion
+
+        #region Constructor / Destructor
+        public IAppCore()
+        {
+        }
+
+        void ReleaseManaged()
+        {
+
+        }
+
+        void ReleaseHandles()
+        {
+            // Free on an unallocated GCHandle throws InvalidOperationException, so each handle is
+            // checked first.
+            if (delegateHandle_connection.IsAllocated)
+                delegateHandle_connection.Free();
+            if (delegateHandle_added.IsAllocated)
+                delegateHandle_added.Free();
+            if (delegateHandle_deleted.IsAllocated)
+                delegateHandle_deleted.Free();
+        }
+        #endregion
+        public void StartDeviceDiscovery()
+        {
+            unsafe
+            {
+                Module1.hn(this.m_impl);
+            }
+        }
+        public void StopDeviceDiscovery()
+        {
+            unsafe
+            {
+                Module1.ho(this.m_impl);
+            }
+        }
+        public void RefreshUPnP()
+        {
+            unsafe
+            {
+                Module1.hp(this.m_impl);
+            }
+        }
+
+        public void Disconnect()
+        {
+            unsafe
+            {
+                Module1.hs(this.m_impl);
+            }
+        }
+        public void SendRemoteKey(RemoteKey key)
+        {
+            unsafe
+            {
+                // The cast passes the numeric value through, so RemoteKey values must line up with
+                // REMOCONCODE.
+                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_NORMAL);
+            }
+        }
+        public void SendLongPressedKey(RemoteKey key)
+        {
+            unsafe
+            {
+                // Only the press type differs from SendRemoteKey. A long press is ended by
+                // SendReleasedKey with the same key.
+                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPENORMAL_NEXTPUSHLONGPRESS);
+            }
+        }
+        public void SendReleasedKey(RemoteKey key)
+        {
+            unsafe
+            {
+                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_RELEASED);
+            }
+        }
+
+        /// <summary>
+        /// Sends one signed byte per call.
+        /// </summary>
+        public void SendChar(SByte c)
+        {
+            unsafe
+            {
+                Module1.hv(this.m_impl, c);
+            }
+        }
+        public void SendKeyInputEnd()
+        {
+            unsafe
+            {
+                Module1.hx(this.m_impl);
+            }
+        }
+        public void DeInitialize()
+        {
+            unsafe
+            {
+                Module1.hu(this.m_impl);
+            }
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // Handles are freed only on the finalizer path (disposing false). Dispose() takes the
+            // other branch.
+            if (!disposing)
+            {
+                ReleaseHandles();
+            }
+            else
+            {
+
+                ReleaseManaged();
+            }
+        }
+        #region IDisposable Members
+        public void Dispose()
+        {
+            Dispose(true);
+            // Stops the finalizer from running after an explicit Dispose.
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,209 @@
+using SmartView2.Core;
+using SmartView2.Core.DataModels;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using TagLib;
+
+
+namespace MediaLibrary
+{
+    public partial class MediaLibraryCore : IMediaLibrary, IDisposable
+    {
+        public async Task<ObservableCollection<Content>> GetContentByGroupAsync(IList<Content> contentList, IList<MediaFolder> directories, GroupType groupeType, Guid directoryId)
+        {
+            // The query runs on a thread-pool task. The ObservableCollection constructor
+            // enumerates each deferred LINQ query, so every query is fully evaluated while the
+            // locks are still held.
+            return await Task.Factory.StartNew(() =>
+            {
+                lock (contentList)
+                {
+                    switch (groupeType)
+                    {
+                        case GroupType.Date:
+                            // Guid.Empty means nothing is selected. In that case the whole list is
+                            // returned, newest first.
+                            if (directoryId == Guid.Empty)
+                                return new ObservableCollection<Content>(contentList.OrderByDescending(i => i.Date));
+                            else
+                                return new ObservableCollection<Content>(contentList.Where(i => i.Parent == directoryId).OrderBy(i => i.Name));
+                        case GroupType.File:
+                            if (directoryId == Guid.Empty)
+                                return new ObservableCollection<Content>(contentList.OrderBy(i => i.Name));
+                            else
+                                return new ObservableCollection<Content>(contentList.Where(i => i.Parent == directoryId).OrderBy(i => i.Name));
+                        case GroupType.Folder:
+                            // Only folders that own at least one item of contentList are listed,
+                            // oldest first. The directoryId is not used for this grouping.
+                            var files = from d in directories
+                                        where contentList.Any(i => i.Parent == d.ID)
+                                        orderby d.Date
+                                        select d;
+                            return new ObservableCollection<Content>(files);
+                        case GroupType.Artist:
+                            lock (artists)
+                            {
+                                // The Artist, Album and Gerne branches cast every item to Track.
+                                // contentList must therefore hold only Track items here, or the
+                                // cast throws InvalidCastException while the list is enumerated.
+                                if (directoryId == Guid.Empty)
+                                {
+                                    // With no artist selected, this lists each artist that has at
+                                    // least one track in contentList, sorted by name.
+                                    var aArt = from d in artists
+                                               where contentList.Select(s => (Track)s).Any(i => i.Artist.ID == d.ID)
+                                               orderby d.Name
+                                               select d;
+                                    return new ObservableCollection<Content>(aArt);
+                                }
+                                else
+                                {
+                                    // With an artist selected, this returns the albums that
+                                    // contain that artist's tracks, not the tracks themselves.
+                                    var aArts = from d in albums
+                                                where contentList.Select(s => (Track)s).Where(t => t.Artist.ID == directoryId).Any(i => i.Album.ID == d.ID)
+                                                orderby d.Name
+                                                select d;
+                                    return new ObservableCollection<Content>(aArts);
+                                }
+                            }
+                        case GroupType.Album:
+                            lock (albums)
+                            {
+                                if (directoryId == Guid.Empty)
+                                {
+                                    var alb = from d in albums
+                                              where contentList.Select(s => (Track)s).Any(i => i.Album.ID == d.ID)
+                                              orderby d.Name
+                                              select d;
+                                    return new ObservableCollection<Content>(alb);
+                                }
+                                else
+                                {
+                                    // With an album selected, its tracks are returned in
+                                    // track-number order.
+                                    var tra = from c in contentList.Select(s => (Track)s)
+                                              where c.Album.ID == directoryId
+                                              orderby c.TrackNumber
+                                              select c;
+                                    return new ObservableCollection<Content>(tra);
+                                }
+                            }
+                        case GroupType.Gerne:
+                            lock (genres)
+                            {
+                                if (directoryId == Guid.Empty)
+                                {
+                                    var gener = from d in genres
+                                                where contentList.Select(s => (Track)s).Any(i => i.Genre.ID == d.ID)
+                                                orderby d.Name
+                                                select d;
+                                    return new ObservableCollection<Content>(gener);
+                                }
+                                else
+                                {
+                                    // With a genre selected, its tracks are returned sorted by
+                                    // name.
+                                    var tra = from c in contentList.Select(s => (Track)s)
+                                              where c.Genre.ID == directoryId
+                                              orderby c.Name
+                                              select c;
+                                    return new ObservableCollection<Content>(tra);
+                                }
+                            }
+
+                        // Any other group type falls back to a plain list sorted by name.
+                        default:
+                            return new ObservableCollection<Content>(contentList.OrderBy(i => i.Name));
+
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// This is async void, so any exception from the deletions escapes to the synchronization
+        /// context and is not caught by the watcher.
+        /// </summary>
+        private async void FileSystemWatcher_Deleted(object sender, FileSystemEventArgs e)
+        {
+            if (e.ChangeType == WatcherChangeTypes.Deleted)
+            {
+                // Only the file name part of the event's relative path is used.
+                var file = new FileInfo(e.Name);
+                var id = Guid.Empty;
+                // Stored files are matched by a GUID file name. A name that does not parse as a
+                // GUID is ignored.
+                if (Guid.TryParse(Path.GetFileNameWithoutExtension(file.Name), out id))
+                {
+                    // The id alone does not tell which kind of content it was, so it is removed
+                    // from all three collections in turn.
+                    await DeleteContentByIdAsync(id, images);
+                    await DeleteContentByIdAsync(id, tracks);
+                    await DeleteContentByIdAsync(id, videos);
+                }
+            }
+        }
+    }
+    class MidiFile : TagLib.File
+    {
+        private TagLib.Tag tag;
+        private TagLib.Properties properties;
+        private System.Windows.Media.MediaPlayer player;
+
+        /// <summary>
+        /// This tag is never read from disk. It only carries the file name.
+        /// </summary>
+        public MidiFile(string name) : base("")
+        {
+            tag = new MidiTag();
+            player = new System.Windows.Media.MediaPlayer();
+            // The title is the last segment after a backslash, so "C:\Music\song.mid" gives
+            // "song.mid". A path with no backslash is kept whole.
+            tag.Title = name.Split('\\').Last();
+            // The duration is zero and there are no codecs.
+            properties = new TagLib.Properties(TimeSpan.Zero, new TagLib.ICodec[0]);
+        }
+
+        public override TagLib.Tag Tag
+        {
+            get
+            {
+                return tag;
+            }
+        }
+
+        public override TagLib.Properties Properties
+        {
+            get
+            {
+                return properties;
+            }
+        }
+
+        /// <summary>
+        /// The same tag is returned whatever the type and create flag.
+        /// </summary>
+        public override TagLib.Tag GetTag(TagTypes type, bool create)
+        {
+            return tag;
+        }
+
+        /// <summary>
+        /// These files are read-only, so removing tags and saving are rejected.
+        /// </summary>
+        public override void RemoveTags(TagTypes types)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Save()
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

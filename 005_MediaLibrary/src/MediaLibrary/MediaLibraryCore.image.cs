@@ -1,0 +1,25 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using SmartView2.Core;
+using SmartView2.Core.DataModels;
+
+namespace MediaLibrary
+{
+	public partial class MediaLibraryCore : IMediaLibrary
+	{
+		/// <summary>
+		/// Throws InvalidOperationException until the library is initialized; grouping is done by
+		/// the shared GetContentByGroupeAsync over the image collection and its directories.
+		/// </summary>
+		public async Task<ObservableCollection<Content>> GetImagesByGroupeAsync(GroupType groupeType, Guid directoryId)
+		{
+			if (!isInitialized)
+				throw new InvalidOperationException("Media library not initialized.");
+
+			var images = await GetContentByGroupeAsync(this.images, imageDirectories, groupeType, directoryId);
+
+			return images;
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using SmartView2.Core;
+using SmartView2.Core.DataModels;
+
+namespace MediaLibrary
+{
+	public partial class MediaLibraryCore : IMediaLibrary
+	{
+		/// <summary>
+		/// Throws InvalidOperationException until the library is initialized; grouping is done by
+		/// the shared GetContentByGroupeAsync over the track collection and its directories.
+		/// </summary>
+		public async Task<ObservableCollection<Content>> GetMusicByGroupeAsync(GroupType groupeType, Guid directoryId)
+		{
+			if (!isInitialized)
+				throw new InvalidOperationException("Media library not initialized.");
+
+			var music = await GetContentByGroupeAsync(this.tracks, trackDirectories, groupeType, directoryId);
+
+			return music;
+		}
+	}
+}

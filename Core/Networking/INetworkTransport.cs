@@ -1,0 +1,12 @@
+using HTTP;
+using System;
+
+namespace Networking
+{
+    public interface INetworkTransport : IDisposable
+    {
+        event EventHandler<HttpMessageEventArgs> MessageReceived;
+
+        void SendRequest(HttpMessage message);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Networking
+{
+    public interface INetworkTransportFactory
+    {
+        INetworkTransport CreateMulticastListener(string group, int port, string localHost);
+    }
+}

@@ -1,0 +1,9 @@
+namespace SmartView2.Core
+{
+    public enum HttpCode
+    {
+        Ok = 200,
+        NotFound = 404,
+        InternalServerError = 500
+    }
+}

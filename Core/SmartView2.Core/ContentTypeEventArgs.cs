@@ -1,0 +1,14 @@
+using System;
+
+namespace SmartView2.Core
+{
+    public class ContentTypeEventArgs : EventArgs
+    {
+        public ContentTypeEventArgs(ContentType contentType)
+        {
+            ContentType = contentType;
+        }
+
+        public ContentType ContentType { get; private set; }
+    }
+}

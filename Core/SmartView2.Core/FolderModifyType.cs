@@ -1,0 +1,9 @@
+namespace SmartView2.Core
+{
+    public enum FolderModifyType
+    {
+        Deleted,
+        Changed,
+        Removed = Deleted
+    }
+}

@@ -1,0 +1,10 @@
+namespace SmartView2.Core
+{
+    public enum FolderType
+    {
+        MediaFolder,
+        Content,
+        Folder = MediaFolder,
+        File = Content
+    }
+}

@@ -7,11 +7,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using SmartView2.Core;
-using SmartView2.Core.MediaFolder;
 using TagLib;
 using TagLib.Flac;
-using Attribute = TagLib.Asf.Attribute;
-using Language = SmartView2.Core.Language;
 
 #endregion
 

@@ -71,7 +71,7 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 	/// <summary>
 	/// Gets music by artists and albums and sorts by track number asynchronously
 	/// </summary>
-	public async Task<ObservableCollection<Content>> GetMusicByArtistAndAlbumAndSortByTrackNumber(Guid artistId, Guid albumId)
+	public async Task<ObservableCollection<Content>> GetTracksByArtistAlbumId(Guid artistId, Guid albumId)
 	{
 		if (!isInitialized)
 			throw new InvalidOperationException("Media library not initialized.");
@@ -105,7 +105,7 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 	/// <summary>
 	/// Gets music by artist and sorts by name asynchronously.
 	/// </summary>
-	public async Task<ObservableCollection<Content>> GetMusicByArtistAndSortByName(Guid artistId)
+	public async Task<ObservableCollection<Content>> GetTracksByArtistId(Guid artistId)
 	{
 		if (!isInitialized)
 			throw new InvalidOperationException("Media library not initialized.");

@@ -1,4 +1,3 @@
-using DLNA.LibraryItem;
 using Microsoft.Win32;
 using Networking;
 
@@ -157,7 +156,7 @@ namespace MediaLibrary
                 // -1 result lowers it.
                 mediaExist = MediaExist;
                 mediaExist = mediaExist + await AddContentAsync(path,
-                                                        media,
+                                                        images,
                                                         imageDirectories,
                                                         ContentType.Image,
                                                         imageSearchPattern);
@@ -167,7 +166,7 @@ namespace MediaLibrary
             {
                 mediaExist = MediaExist;
                 mediaExist = mediaExist + await AddContentAsync(path,
-                                                        media,
+                                                        tracks,
                                                         trackDirectories,
                                                         ContentType.Music,
                                                         trackSearchPattern);
@@ -177,7 +176,7 @@ namespace MediaLibrary
             {
                 mediaExist = MediaExist;
                 mediaExist = mediaExist + await AddContentAsync(path,
-                                                        media,
+                                                        videos,
                                                         videoDirectories,
                                                         ContentType.Movies,
                                                         videoSearchPattern);
@@ -188,8 +187,7 @@ namespace MediaLibrary
         }
 
         /// <summary>
-        /// Same sorting as TryAddMediaFile, but the file goes into the type-specific list and the
-        /// result of AddContentAsync is returned directly.
+        /// Same sorting as TryAddMediaFile, but the result of AddContentAsync is returned directly.
         /// </summary>
         public async Task<int> TryAddMedia(string path)
         {
@@ -271,9 +269,16 @@ namespace MediaLibrary
                 {
                     bool isFavorite = (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultMyFavouritePath)) ||
                                       (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultRecentPath));
-                    var file = new MediaFile(path,
+                    MediaContent file = contentType == ContentType.Track
+                        ? new Track(System.IO.Path.GetFileName(path)) { Path = path }
+                        : new MediaFile(path,
                                              this.DoNotUseMetaData,
                                              isFavorite);
+                    file.Parent = directory.ID;
+                    file.ContentType = contentType;
+                    if (file is Track track && !UpdateTrack(track))
+                        return 0;
+                    directory.Contents.Add(file);
 
                     // Increment the total count of the directory
                     directory.Count++;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Microsoft.WindowsAPICodePack.Shell;
-using MediaLibrary.ExtendedLocalization;
 using SmartView2.Core;
 using SmartView2.Core.DataModels;
 using TagLib;
@@ -83,7 +82,7 @@ namespace MediaLibrary
                 {
                     // This call is not awaited, so the folder removal may still be running when
                     // this handler returns.
-                    DeleteMediaFolderByPath(e.Path);
+                    DeleteMediaFolderByPathAsync(e.Path);
                 }
             }
         }
@@ -158,42 +157,7 @@ namespace MediaLibrary
                             mediaFolder = directories.FirstOrDefault(dir => dir.Path == directoryName);
                             if (mediaFolder == null)
                             {
-                                mediaFolder = new MediaFolder(directoryName)
-                                {
-                                    Name = Path.GetFileNameWithoutExtension(directoryName),
-                                    ContentType = contentType
-                                };
-                                // The new folder reports deletions through OnFolderModified.
-                                // Without this subscription, removed files and folders would stay
-                                // in the library.
-                                mediaFolder.FolderModified += OnFolderModified;
-                                mediaFolder.AddFolderWatcher(new FolderWatcher());
-                                mediaFolder.Date = Directory.GetLastWriteTime(directoryName);
-
-                                // Each folder is attached to the default root for its content
-                                // type. Any other type leaves Parent unset.
-                                switch (contentType)
-                                {
-                                    case ContentType.Image:
-                                        {
-                                            mediaFolder.Parent = ImageDefaultGuid;
-                                        }
-
-                                        break;
-                                    case ContentType.Track:
-                                        {
-                                            mediaFolder.Parent = TrackDefaultGuid;
-                                        }
-
-                                        break;
-                                    case ContentType.Video:
-                                        {
-                                            mediaFolder.Parent = VideoDefaultGuid;
-                                        }
-
-                                        break;
-                                }
-
+                                mediaFolder = CreateNewMediaDirectory(directoryName, contentType, out _);
                                 directories.Add(mediaFolder);
                             }
                         }
@@ -407,28 +371,54 @@ namespace MediaLibrary
         }
 
         /// <summary>
-        /// This method deletes content by id.
+        /// Creates the media folder of a directory, watched for deletions, under the default root
+        /// of its content type. It is null when the directory does not exist.
         /// </summary>
-        /// <param name="contentID">Content Guid.</param>
-        private async Task DeleteContentByIdAsync(Guid contentID, IList<Content> contentList)
+        private MediaFolder CreateNewMediaDirectory(string directoryName, ContentType contentType, out bool isAddNotificationRequired)
         {
-            if (contentList != null)
+            isAddNotificationRequired = true;
+            if (!Directory.Exists(directoryName))
             {
-                await Task.Factory.StartNew(
-                        () =>
-                        {
-                            // The lookup runs outside the lock, and only the Remove call is done
-                            // under the lock on contentList.
-                            var content = contentList.FirstOrDefault(i => i.ID == contentID);
-                            if (content != null)
-                            {
-                                lock (contentList)
-                                {
-                                    contentList.Remove(content);
-                                }
-                            }
-                        });
+                return null;
             }
+
+            var mediaFolder = new MediaFolder(directoryName)
+            {
+                Name = Path.GetFileNameWithoutExtension(directoryName),
+                ContentType = contentType
+            };
+            // The new folder reports deletions through OnFolderModified.
+            // Without this subscription, removed files and folders would stay
+            // in the library.
+            mediaFolder.FolderModified += OnFolderModified;
+            mediaFolder.AddFolderWatcher(new FolderWatcher());
+            mediaFolder.Date = Directory.GetLastWriteTime(directoryName);
+
+            // Each folder is attached to the default root for its content
+            // type. Any other type leaves Parent unset.
+            switch (contentType)
+            {
+                case ContentType.Image:
+                    {
+                        mediaFolder.Parent = ImageDefaultGuid;
+                    }
+
+                    break;
+                case ContentType.Track:
+                    {
+                        mediaFolder.Parent = TrackDefaultGuid;
+                    }
+
+                    break;
+                case ContentType.Video:
+                    {
+                        mediaFolder.Parent = VideoDefaultGuid;
+                    }
+
+                    break;
+            }
+
+            return mediaFolder;
         }
 
         /// <summary>

@@ -8,20 +8,13 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using DLNA;
-using DLNA.MediaFormatProfiles;
 using HTTP;
 using Microsoft.WindowsAPICodePack.Shell;
 using Networking;
-using Networking.HTTP;
 using Newtonsoft.Json;
 using SmartView2.Core;
-using SmartView2.Core.DataAccess;
 using SmartView2.Core.DataModels;
-using SmartView2.Core.DataModels.Extnd;
 using UPnP;
-using UPnP.Av;
-using UPnP.Av.CdsMetadata;
 
 namespace MediaLibrary
 {

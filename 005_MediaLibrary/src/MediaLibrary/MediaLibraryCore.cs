@@ -11,12 +11,8 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using Newtonsoft.Json;
-using SmartView2.Assets;
 using SmartView2.Core;
-using SmartView2.DLNA;
-using SmartView2.UIFoundation;
 using TagLib;
 using MessageBox = System.Windows.MessageBox;
 using Microsoft.WindowsAPICodePack.Shell;
@@ -95,7 +91,7 @@ namespace MediaLibrary
             bool firstexist = false;
             // Snapshot of the media count taken once before the loop; every later "already exists"
             // check compares against this starting value, not the count after the previous path.
-            Mediacount = media.Count;
+            MediaItemCount = media.Count;
             MediaExist = 0;
             currentprogresscount = 0;
             progresspercent = 0;
@@ -126,7 +122,7 @@ namespace MediaLibrary
                     // True while nothing has been added since the batch started and at least one
                     // duplicate was seen; once any file is new this stays false for the rest of
                     // the batch.
-                    if (Mediacount == media.Count && MediaExist > 0)
+                    if (MediaItemCount == media.Count && MediaExist < 0)
                     {
                         MediaItemExist = true;
                         // After the first duplicate, later progress is measured against the files
@@ -164,7 +160,7 @@ namespace MediaLibrary
 
 
             // Check if content already exists
-            if (Mediacount == media.Count && MediaExist > 0)
+            if (MediaItemCount == media.Count && MediaExist < 0)
             {
                 // Only fires when the batch added nothing and at least one duplicate was found.
                 OnContentAlreadyExist();

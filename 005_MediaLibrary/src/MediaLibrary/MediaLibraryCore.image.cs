@@ -10,14 +10,14 @@ namespace MediaLibrary
 	{
 		/// <summary>
 		/// Throws InvalidOperationException until the library is initialized; grouping is done by
-		/// the shared GetContentByGroupeAsync over the image collection and its directories.
+		/// the shared GetContentByGroupAsync over the image collection and its directories.
 		/// </summary>
-		public async Task<ObservableCollection<Content>> GetImagesByGroupeAsync(GroupType groupeType, Guid directoryId)
+		public async Task<ObservableCollection<Content>> GetImagesByGroupAsync(GroupType groupeType, Guid directoryId)
 		{
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var images = await GetContentByGroupeAsync(this.images, imageDirectories, groupeType, directoryId);
+			var images = await GetContentByGroupAsync(this.images, imageDirectories, groupeType, directoryId);
 
 			return images;
 		}

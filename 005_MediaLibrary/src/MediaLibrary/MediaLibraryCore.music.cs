@@ -10,14 +10,14 @@ namespace MediaLibrary
 	{
 		/// <summary>
 		/// Throws InvalidOperationException until the library is initialized; grouping is done by
-		/// the shared GetContentByGroupeAsync over the track collection and its directories.
+		/// the shared GetContentByGroupAsync over the track collection and its directories.
 		/// </summary>
-		public async Task<ObservableCollection<Content>> GetMusicByGroupeAsync(GroupType groupeType, Guid directoryId)
+		public async Task<ObservableCollection<Content>> GetTracksByGroupAsync(GroupType groupeType, Guid directoryId)
 		{
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var music = await GetContentByGroupeAsync(this.tracks, trackDirectories, groupeType, directoryId);
+			var music = await GetContentByGroupAsync(this.tracks, trackDirectories, groupeType, directoryId);
 
 			return music;
 		}

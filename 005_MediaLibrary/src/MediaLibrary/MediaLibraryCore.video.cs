@@ -10,14 +10,14 @@ namespace MediaLibrary
 	{
 		/// <summary>
 		/// Throws InvalidOperationException until the library is initialized; grouping is done by
-		/// the shared GetContentByGroupeAsync over the video collection and its directories.
+		/// the shared GetContentByGroupAsync over the video collection and its directories.
 		/// </summary>
-		public async Task<ObservableCollection<Content>> GetVideosByGroupeAsync(GroupType groupeType, Guid directoryId)
+		public async Task<ObservableCollection<Content>> GetVideosByGroupAsync(GroupType groupeType, Guid directoryId)
 		{
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var videos = await GetContentByGroupeAsync(this.videos, videoDirectories, groupeType, directoryId);
+			var videos = await GetContentByGroupAsync(this.videos, videoDirectories, groupeType, directoryId);
 
 			return videos;
 		}

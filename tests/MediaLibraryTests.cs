@@ -1,0 +1,128 @@
+using MediaLibrary;
+using SmartView2.Core;
+using SmartView2.Core.DataModels;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Tests
+{
+    public class MediaLibraryTests
+    {
+        /// <summary>
+        /// A folder with a picture and a tagged mp3, and a subfolder with a video.
+        /// </summary>
+        internal static string MakeMediaFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "Holiday");
+            Directory.CreateDirectory(Path.Combine(folder, "Clips"));
+            File.WriteAllBytes(Path.Combine(folder, "beach.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            File.WriteAllBytes(Path.Combine(folder, "Clips", "waves.mp4"), new byte[64]);
+            string song = Path.Combine(folder, "song.mp3");
+            var frame = new byte[417];
+            frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0x64;
+            File.WriteAllBytes(song, Enumerable.Repeat(frame, 8).SelectMany(i => i).ToArray());
+            using (var tagged = TagLib.File.Create(song))
+            {
+                tagged.Tag.AlbumArtists = new[] { "The Band" };
+                tagged.Tag.Album = "First Album";
+                tagged.Tag.Genres = new[] { "Jazz" };
+                tagged.Save();
+            }
+            return folder;
+        }
+
+        private static async Task<IMediaLibrary> NewLibrary(string settingsFolder)
+        {
+            var library = new MediaLibraryCore(settingsFolder);
+            await library.InitializeAsync();
+            return library;
+        }
+
+        private static string Settings()
+        {
+            return Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        }
+
+        [Fact]
+        public async Task AddMediaFillsTheGroupingsAndASecondAddReportsContentAlreadyExist()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                int added = 0, progress = 0;
+                library.AddinglistMessage += (s, e) => added++;
+                library.ProgressBarUpdate += (s, e) => progress = e;
+                await library.AddMediaAsync(new[] { folder });
+
+                Assert.Equal(3, library.Media.Count);
+                Assert.Equal(1, added);
+                Assert.True(progress > 0);
+                Assert.Equal("Holiday", Assert.Single(await library.GetImagesByGroupAsync(GroupType.Folders_All)).Name);
+                Assert.Equal("beach.jpg", Assert.Single(await library.GetImagesByGroupAsync(GroupType.Date)).Name);
+                Assert.Equal("Clips", Assert.Single(await library.GetVideosByGroupAsync(GroupType.Folder)).Name);
+                var artist = Assert.Single(await library.GetTracksByGroupAsync(GroupType.Artist));
+                Assert.Equal("The Band", artist.Name);
+                Assert.Equal("First Album", Assert.Single(await library.GetTracksByGroupAsync(GroupType.Albums_All)).Name);
+                Assert.Equal("Jazz", Assert.Single(await library.GetTracksByGroupAsync(GroupType.Genre)).Name);
+                Assert.Equal("song.mp3", Assert.Single(await library.GetTracksByArtistId(artist.ID)).Name);
+
+                int exist = 0;
+                library.ContentAlreadyExist += (s, e) => exist++;
+                await library.AddMediaAsync(new[] { folder });
+                await library.AddMediaAsync(new[] { Path.Combine(folder, "beach.jpg") });
+                Assert.Equal(2, exist);
+                Assert.True(library.MediaItemExist);
+                Assert.Equal(3, library.Media.Count);
+            }
+        }
+
+        [Fact]
+        public async Task RemovalsTakeOutWhatTheyNameAndADeletedFileLeavesTheLibrary()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var picture = library.Media.Single(i => i.ContentType == ContentType.Photo);
+                await library.RemoveMedia(new[] { picture.ID });
+                Assert.DoesNotContain(picture, library.Media);
+
+                var genre = Assert.Single(await library.GetTracksByGroupAsync(GroupType.Genre));
+                await library.PopulateGenres(new[] { genre.ID });
+                Assert.Empty(await library.GetTracksByGroupAsync(GroupType.Genre));
+                Assert.Empty(library.Tracks);
+
+                File.Delete(Path.Combine(folder, "Clips", "waves.mp4"));
+                for (int i = 0; i < 50 && library.Videos.Any(); i++)
+                    Thread.Sleep(100);
+                Assert.Empty(library.Videos);
+            }
+        }
+
+        [Fact]
+        public async Task ANewLibraryOnTheSameFolderLoadsTheSavedContent()
+        {
+            string folder = MakeMediaFolder();
+            string settings = Settings();
+            using (var library = await NewLibrary(settings))
+                await library.AddMediaAsync(new[] { folder });
+
+            using (var library = await NewLibrary(settings))
+            {
+                Assert.Equal(3, library.Media.Count);
+                var album = Assert.Single(await library.GetTracksByGroupAsync(GroupType.Album));
+                Assert.Equal("song.mp3", Assert.Single(await library.GetTracksByGroupAsync(GroupType.Album, album.ID)).Name);
+                Assert.Single(await library.GetImagesByGroupAsync(GroupType.Default, (await library.GetImagesByGroupAsync(GroupType.Folder)).Single().ID));
+
+                int exist = 0;
+                library.ContentAlreadyExist += (s, e) => exist++;
+                await library.AddMediaAsync(new[] { folder });
+                Assert.Equal(1, exist);
+            }
+        }
+    }
+}

@@ -38,14 +38,14 @@ namespace IvyCoreBridge
             // what PtrToStructure produced for them: Port at 640, Type at 644, TTX at 648, MHP at
             // 649, SupportFunction at 652, ModelYear at 656, DeviceType at 660. The offsets must
             // match the native layout.
-            _tv.DeviceType = *(Int32*)(((UInt32)tv + 660));
+            _tv.DeviceType = *(Int32*)(((byte*)tv + 660));
             // A single byte, where any nonzero value counts as true.
-            _tv.MHP = (*(byte*)(((UInt32)tv + 649))) != 0;
-            _tv.ModelYear = *(Int32*)(((UInt32)tv + 656));
-            _tv.Port = *(Int32*)(((UInt32)tv + 640));
-            _tv.SupportFunction = *(Int32*)(((UInt32)tv + 652));
-            _tv.TTX = (*(byte*)(((UInt32)tv + 648))) != 0;
-            _tv.Type = *(Int32*)(((UInt32)tv + 644));
+            _tv.MHP = (*(byte*)(((byte*)tv + 649))) != 0;
+            _tv.ModelYear = *(Int32*)(((byte*)tv + 656));
+            _tv.Port = *(Int32*)(((byte*)tv + 640));
+            _tv.SupportFunction = *(Int32*)(((byte*)tv + 652));
+            _tv.TTX = (*(byte*)(((byte*)tv + 648))) != 0;
+            _tv.Type = *(Int32*)(((byte*)tv + 644));
             raise_TVAddedEvent(this, new DiscoveryEventArgs(_tv));
         }
 
@@ -57,18 +57,22 @@ namespace IvyCoreBridge
             _tv = (TVInfo)Marshal.PtrToStructure(ptr, typeof(TVInfo));
 
             // Same offsets as in addedEventHandler; change both together.
-            _tv.DeviceType = *(Int32*)(((UInt32)tv + 660));
-            _tv.MHP = (*(byte*)(((UInt32)tv + 649))) != 0;
-            _tv.ModelYear = *(Int32*)(((UInt32)tv + 656));
-            _tv.Port = *(Int32*)(((UInt32)tv + 640));
-            _tv.SupportFunction = *(Int32*)(((UInt32)tv + 652));
-            _tv.TTX = (*(byte*)(((UInt32)tv + 648))) != 0;
-            _tv.Type = *(Int32*)(((UInt32)tv + 644));
+            _tv.DeviceType = *(Int32*)(((byte*)tv + 660));
+            _tv.MHP = (*(byte*)(((byte*)tv + 649))) != 0;
+            _tv.ModelYear = *(Int32*)(((byte*)tv + 656));
+            _tv.Port = *(Int32*)(((byte*)tv + 640));
+            _tv.SupportFunction = *(Int32*)(((byte*)tv + 652));
+            _tv.TTX = (*(byte*)(((byte*)tv + 648))) != 0;
+            _tv.Type = *(Int32*)(((byte*)tv + 644));
             raise_TVDeletedEvent(this, new DiscoveryEventArgs(_tv));
         }
 
         private unsafe delegate void KeyboardEventDelegate(KEYBOARDEVENTS k, std.v* m);
         private KeyboardEventDelegate nativeCallback_keyboard;
+        unsafe void keyboardEventHandler(KEYBOARDEVENTS k, std.v* m)
+        {
+            raise_KeyboardEvent(this, new KeyboardEventArgs((KeyboardEventType)k, Interop.MarshalString(m)));
+        }
         #endregion 
 
         #region EventHandler
@@ -122,6 +126,20 @@ namespace IvyCoreBridge
         #region Constructor / Destructor
         public IAppCore()
         {
+            unsafe
+            {
+                this.m_impl = Module1.GetAppCore();
+                nativeCallback_connection = new ConnectionEventDelegate(connectionEventHandler);
+                nativeCallback_added = new DiscoveryEventDelegate(addedEventHandler);
+                nativeCallback_deleted = new DiscoveryEventDelegate(deletedEventHandler);
+                nativeCallback_keyboard = new KeyboardEventDelegate(keyboardEventHandler);
+                delegateHandle_connection = GCHandle.Alloc(nativeCallback_connection);
+                delegateHandle_added = GCHandle.Alloc(nativeCallback_added);
+                delegateHandle_deleted = GCHandle.Alloc(nativeCallback_deleted);
+                delegateHandle_keyboard = GCHandle.Alloc(nativeCallback_keyboard);
+                Module1.Initialize(this.m_impl, Marshal.GetFunctionPointerForDelegate(nativeCallback_connection), Marshal.GetFunctionPointerForDelegate(nativeCallback_added),
+                    Marshal.GetFunctionPointerForDelegate(nativeCallback_deleted), Marshal.GetFunctionPointerForDelegate(nativeCallback_keyboard));
+            }
         }
 
         void ReleaseManaged()

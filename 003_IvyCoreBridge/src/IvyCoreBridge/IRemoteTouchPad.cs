@@ -30,6 +30,11 @@ namespace IvyCoreBridge
 
         private unsafe IRemoteCommunicator* rc;
 
+        public unsafe IRemoteTouchPad()
+        {
+            m_impl = Module1.GetTouchPad(Module1.GetAppCore());
+        }
+
         /// <summary>
         /// Example: x = 0.25 gives 150 + (0.25 / 0.5) * 750 = 525, which equals CENTER_X.
         /// </summary>

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using SmartView2.Core;
 
 namespace UIFoundation.Navigation
 {

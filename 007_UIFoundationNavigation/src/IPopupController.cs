@@ -1,0 +1,9 @@
+namespace UIFoundation.Navigation
+{
+	public interface IPopupController : IBaseController
+	{
+		void ClosePopup();
+
+		void ClosePopup(object result);
+	}
+}

@@ -1,0 +1,5 @@
+namespace UIFoundation.Navigation
+{
+	public interface IResultPageController<TResult> : IPageController
+	{ }
+}

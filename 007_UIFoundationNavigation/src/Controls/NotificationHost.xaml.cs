@@ -41,7 +41,7 @@ namespace UIFoundation.Navigation.Controls
         /// </summary>
         public NotificationHost()
         {
-            // Loads the XAML markup, which declares no content of its own.
+            // Loads the XAML markup, which lists NotificationSource.
             InitializeComponent();
         }
 

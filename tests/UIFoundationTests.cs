@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 using UIFoundation;
 using UIFoundation.Navigation;
@@ -20,7 +21,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ShowDialogAsyncCompletesWithTheClosePopupResultOrWithNullOnDispose()
+        public async Task ShowDialogAsyncCompletesWithTheClosePopupResultOrWithNullOnDispose()
         {
             var controller = NewController();
             var yesNo = new YesNoPopupViewModel("title", "message", "check", true);
@@ -33,7 +34,8 @@ namespace Tests
                 yesNo.CheckBoxState = true;
                 yesNo.YesCommand.Execute(null);
 
-                var result = Assert.IsType<AlternativePopupEventArgs>(dialog.Result);
+                Assert.True(dialog.IsCompleted);
+                var result = Assert.IsType<AlternativePopupEventArgs>(await dialog);
                 Assert.True(result.Decision);
                 Assert.True(result.CheckBoxState);
                 Assert.Empty(controller.PopupsCollection);
@@ -43,7 +45,7 @@ namespace Tests
             var dismissed = pending.ShowDialogAsync();
             pending.Dispose();
             Assert.True(dismissed.IsCompleted);
-            Assert.Null(dismissed.Result);
+            Assert.Null(await dismissed);
             Assert.Empty(controller.PopupsCollection);
         }
 

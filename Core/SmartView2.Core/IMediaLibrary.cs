@@ -28,6 +28,28 @@ namespace SmartView2.Core
 
         IEnumerable<Content> Videos { get; }
 
+        Guid RootImageDefaultGuid { get; }
+
+        Guid ImageDefaultGuid { get; }
+
+        Guid RootTrackDefaultGuid { get; }
+
+        Guid TrackDefaultGuid { get; }
+
+        Guid RootVideoDefaultGuid { get; }
+
+        Guid VideoDefaultGuid { get; }
+
+        ICollection<MediaFolder> ImageDirectories { get; }
+
+        ICollection<MediaFolder> TrackDirectories { get; }
+
+        ICollection<MediaFolder> VideoDirectories { get; }
+
+        Content GetContentById(Guid id);
+
+        IEnumerable<Content> GetContentsByParentId(Guid parentId);
+
         Task AddMediaAsync(string[] paths);
 
         Task AddContentAsync(string[] paths);

@@ -71,6 +71,12 @@ namespace MediaLibrary
 
         public event EventHandler<int> ProgressBarUpdate;
 
+        public Guid RootImageDefaultGuid { get; } = new Guid("192A4F10-C240-4010-9B44-7AA84737DDCA");
+
+        public Guid RootTrackDefaultGuid { get; } = new Guid("292A4F10-C240-4010-9B44-7AA84737DDCB");
+
+        public Guid RootVideoDefaultGuid { get; } = new Guid("392A4F10-C240-4010-9B44-7AA84737DDCC");
+
         public Guid ImageDefaultGuid { get; } = new Guid("192A4F10-C240-4010-9B44-7AA84737DDCD");
 
         public Guid TrackDefaultGuid { get; } = new Guid("292A4F10-C240-4010-9B44-7AA84737DDCE");

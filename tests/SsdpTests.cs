@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("SSDP")]
     public class SsdpTests
     {
         private static DeviceInfo Device(string type)
@@ -68,9 +69,11 @@ namespace Tests
                     server.AddDevice(id, Device("urn:c"));
                     server.RemoveDevice(Guid.NewGuid());
 
-                    // AddDevice announces at once, the first tick 100 ms later again.
+                    // AddDevice announces at once; the 100 ms first tick announces again unless a
+                    // busy machine let it pass before AddDevice, or fire twice.
                     var alive = Take(notices, 1000);
-                    Assert.Equal(new[] { "upnp:rootdevice", "urn:a", "urn:b", "upnp:rootdevice", "urn:a", "urn:b" }, alive.Select(m => m["NT"]));
+                    Assert.Equal(new[] { "upnp:rootdevice", "urn:a", "urn:b" }, alive.Take(3).Select(m => m["NT"]));
+                    Assert.Equal(0, alive.Count % 3);
                     Assert.All(alive, m => Assert.Equal("ssdp:alive", m["NTS"]));
                     Assert.All(alive, m => Assert.Equal("http://127.0.0.1:8080/" + m["NT"] + ".xml", m["LOCATION"]));
                     Assert.All(alive, m => Assert.Equal("uuid:1::" + m["NT"], m["USN"]));

@@ -102,8 +102,8 @@ namespace DLNA.UPnPService
 			else
 			{
 				IEnumerable<Content> contents = null;
-				// Virtual folder lists return early with their own totals; only the three media
-				// roots fall through to the library query.
+				// Virtual folder lists return early with their own totals; the All folders and the
+				// library's folders fall through to the library query.
 				switch (objectId)
 				{
 					case "0":
@@ -119,8 +119,9 @@ namespace DLNA.UPnPService
 						result.Add(folders.Select(i => DlnaHelper.CreateFolder(i.Folder, i.Children)).Skip(start).Take(count));
 						return CreateResponse(result, folders.Count());
 					}
-					case "192A4F10-C240-4010-9B44-7AA84737DDCD":
-					case "192a4f10-c240-4010-9b44-7aa84737ddcd":
+					case "I":
+					case "192A4F10-C240-4010-9B44-7AA84737DDCA":
+					case "192a4f10-c240-4010-9b44-7aa84737ddca":
 					{
 						var folders = new[]
 						{
@@ -129,8 +130,9 @@ namespace DLNA.UPnPService
 						result.Add(folders.Select(i => DlnaHelper.CreateFolder(i.Folder, i.Children)).Skip(start).Take(count));
 						return CreateResponse(result, folders.Count());
 					}
-					case "292A4F10-C240-4010-9B44-7AA84737DDCE":
-					case "292a4f10-c240-4010-9b44-7aa84737ddce":
+					case "A":
+					case "292A4F10-C240-4010-9B44-7AA84737DDCB":
+					case "292a4f10-c240-4010-9b44-7aa84737ddcb":
 					{
 						var folders = new[]
 						{
@@ -139,8 +141,9 @@ namespace DLNA.UPnPService
 						result.Add(folders.Select(i => DlnaHelper.CreateFolder(i.Folder, i.Children)).Skip(start).Take(count));
 						return CreateResponse(result, folders.Count());
 					}
-					case "392A4F10-C240-4010-9B44-7AA84737DDCF":
-					case "392a4f10-c240-4010-9b44-7aa84737ddcf":
+					case "V":
+					case "392A4F10-C240-4010-9B44-7AA84737DDCC":
+					case "392a4f10-c240-4010-9b44-7aa84737ddcc":
 					{
 						var folders = new[]
 						{
@@ -149,22 +152,12 @@ namespace DLNA.UPnPService
 						result.Add(folders.Select(i => DlnaHelper.CreateFolder(i.Folder, i.Children)).Skip(start).Take(count));
 						return CreateResponse(result, folders.Count());
 					}
-					case "I":
-					case "192A4F10-C240-4010-9B44-7AA84737DDCA":
-					case "192a4f10-c240-4010-9b44-7aa84737ddca":
-					case "A":
-					case "292A4F10-C240-4010-9B44-7AA84737DDCB":
-					case "292a4f10-c240-4010-9b44-7aa84737ddcb":
-					case "V":
-					case "392A4F10-C240-4010-9B44-7AA84737DDCC":
-					case "392a4f10-c240-4010-9b44-7aa84737ddcc":
-						// The letter aliases "I", "A" and "V" do not parse as a Guid, so the
-						// constructor throws for them here.
+					default:
+						// An id that does not parse as a Guid makes the constructor throw.
 						contents = mediaLibrary.GetContentsByParentId(new Guid(objectId));
 						totalMatches = contents.Count();
 						break;
 				}
-				// If objectId matched no case, contents is still null and Select throws.
 				result.Add(contents.Select(i => i is MediaFolder
 					? DlnaHelper.CreateFolder(i, mediaLibrary.GetContentsByParentId(i.ID).Count())
 					: DlnaHelper.CreateItem(i, httpServer.ServerUrl, true)).Skip(start).Take(count));

@@ -14,5 +14,7 @@ namespace SmartView2.Core.DataModels
         public Album Album { get; set; }
 
         public Genre Genre { get; set; }
+
+        public int Priority { get; set; }
     }
 }

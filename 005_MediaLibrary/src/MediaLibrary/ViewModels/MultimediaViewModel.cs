@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using System;
-using LocalizationSource.Extensions;
 using LoggingInfoLib;
 using LocalizationSource.Properties;
 using SmartView2.Core;
@@ -8,7 +7,6 @@ using LocalizationSource;
 using System.Windows.Input;
 using MediaLibrary.Views;
 using UIFoundation;
-using UIFoundation.Interfaces;
 using UIFoundation.Navigation;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +14,6 @@ using SmartView2.Core.DataModels;
 using MediaLibrary.Popups;
 using MediaLibrary.Properties;
 using MediaLibrary.ViewModels.MultimediaInner;
-using MediaLibrary.ViewModels.BaseViewModels;
 
 namespace MediaLibrary.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using UIFoundation;
-using UIFoundation.MediaManager;
 using UIFoundation.Navigation;
 
 namespace MediaLibrary.ViewModels.MultimediaInner

@@ -5,7 +5,6 @@ using UIFoundation.Navigation;
 using SmartView2;
 using SmartView2.Core;
 using SmartView2.Core.DataModels;
-using SmartView2.Control;
 using MediaLibrary.Views;
 
 namespace MediaLibrary.ViewModels.MultimediaInner

@@ -6,7 +6,6 @@ using UIFoundation;
 using UIFoundation.Navigation;
 using SmartView2;
 using SmartView2.Core;
-using SmartView2.Control;
 using SmartView2.Core.DataModels;
 using MediaLibrary.Views;
 

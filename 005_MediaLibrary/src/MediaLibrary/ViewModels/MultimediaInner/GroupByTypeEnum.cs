@@ -1,0 +1,10 @@
+using SmartView2.Core;
+
+namespace MediaLibrary.ViewModels.MultimediaInner
+{
+    public enum GroupByTypeEnum
+    {
+        Artist = GroupType.Artist,
+        Album = GroupType.Album
+    }
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace MediaLibrary.Views
+{
+    public partial class MultimediaAddingContentPopupView : UserControl
+    {
+        public MultimediaAddingContentPopupView()
+        {
+            InitializeComponent();
+        }
+    }
+}

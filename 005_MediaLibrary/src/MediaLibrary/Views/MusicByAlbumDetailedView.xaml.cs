@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace MediaLibrary.Views
+{
+    public partial class MusicByAlbumDetailedView : UserControl
+    {
+        public MusicByAlbumDetailedView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -170,6 +170,7 @@ namespace MediaLibrary.ViewModels
 
             this.mediaLibrary = mediaLibrary;
             this.multiscreen = multiscreen;
+            this.MultiScreenViewModel = new MultiScreenViewModel(multiscreen);
 
             this.GoBackCommand = new UIFoundation.UICommand(this.OnGoBack, null);
             

@@ -63,9 +63,10 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         protected override void OnOpen(object obj)
         {
-            // The cast expects an array of Content, and only the first element's ContentType picks
-            // the branch. An empty array throws here.
+            // The cast expects an array of Content; its first element is the item opened. An empty
+            // array throws here.
             var objs = (Content[])obj;
+            obj = objs[0];
 
             if (objs[0].ContentType == ContentType.Image)
             {

@@ -1,11 +1,16 @@
 using MediaLibrary;
+using MediaLibrary.ViewModels;
+using MediaLibrary.ViewModels.MultimediaInner;
 using SmartView2.Core;
 using SmartView2.Core.DataModels;
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using UIFoundation;
+using UIFoundation.Navigation;
 using Xunit;
 
 namespace Tests
@@ -45,6 +50,47 @@ namespace Tests
         private static string Settings()
         {
             return Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        }
+
+        // Under Mono no page can load, so the real Controller has no current page to tie popups to.
+        private class PageController : IPageController
+        {
+            public ObservableCollection<PopupViewModel> PopupsCollection { get; } = new ObservableCollection<PopupViewModel>();
+            public PopupWrapper CreatePopup(PopupViewModel vm, bool ignoreRelationWithCurrentVM = false) => new PopupWrapper(PopupsCollection, vm);
+            public NavigationAwareViewModel CurrentVM => throw new NotSupportedException();
+            public bool CanGoBack => throw new NotSupportedException();
+            public ObservableCollection<TostMessage> NotificationsCollection => throw new NotSupportedException();
+            public IDispatcher Dispatcher => throw new NotSupportedException();
+            public bool IsDesignMode => throw new NotSupportedException();
+            public void ShowMessage(string message) => throw new NotSupportedException();
+            public Task Navigate(PageViewModel viewModel, bool ignoreBackStack = false, bool fromTvVideo = false, NavigationAwareViewModel.TypeViewModel typevm = NavigationAwareViewModel.TypeViewModel.none) => throw new NotSupportedException();
+            public Task Push(PageViewModel vm) => throw new NotSupportedException();
+            public Task GoBack() => throw new NotSupportedException();
+            public Task<bool> GoBack(Type vmType) => throw new NotSupportedException();
+            public Task Deinitialize() => throw new NotSupportedException();
+            public IPageController GetController() => throw new NotSupportedException();
+        }
+
+#pragma warning disable 67
+        private class TvQueue : IMultiScreen
+        {
+            public event EventHandler MultiscreenMediaFileNotFound, MultiscreenMediaFileCountExceed, MultiscreenStartFailed, PushToTvEnded,
+                ContentAlreadySelected, ContentUnSupported, MultiScreenContentBroken, MultiScreenContentNotSupported, MultiScreenContentFailed;
+            public event EventHandler<MediaQueueEventArgs> PushToTvQueueEnded;
+            public TaskCompletionSource<ObservableCollection<Content>> Pushed = new TaskCompletionSource<ObservableCollection<Content>>();
+            public ObservableCollection<Content> MediaQueue { get; } = new ObservableCollection<Content>();
+            public int Index { get; set; }
+            public void QueueNext(int index) { }
+            public void PushMediaToTvQueue(ObservableCollection<Content> contents) { Pushed.TrySetResult(contents); }
+            public void DeleteQueueItem(params Content[] contents) { }
+            public void Close(bool isAppClosing) { }
+        }
+#pragma warning restore 67
+
+        // The multimedia page's MediaViewModel with the multiscreen view model that the page makes.
+        private static MediaViewModel NewMediaPage(IMediaLibrary library, IMultiScreen tv)
+        {
+            return new MediaViewModel(library, tv, new PageController(), new MultiScreenViewModel(tv));
         }
 
         [Fact]
@@ -122,6 +168,46 @@ namespace Tests
                 library.ContentAlreadyExist += (s, e) => exist++;
                 await library.AddMediaAsync(new[] { folder });
                 Assert.Equal(1, exist);
+            }
+        }
+    
+        [Fact]
+        public async Task OpenShowsThePickedFolderThenThePickedPictureInThePlayerAndBackReturns()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var holiday = Assert.Single(await library.GetImagesByGroupAsync(GroupType.Folder));
+                var page = NewMediaPage(library, new TvQueue());
+
+                page.OpenCommand.Execute(new Content[] { holiday });
+                var inFolder = Assert.IsType<ImageByFolderDetailedGrouping>(page.CurrentGrouping);
+                await inFolder.UpdateContentAsync();
+                page.OpenCommand.Execute(inFolder.Content.ToArray());
+                Assert.Equal("beach.jpg", Assert.IsType<ImagePlayerViewModel>(page.CurrentGrouping).SelectedFile.Name);
+
+                page.GoBack.Execute(null);
+                page.GoBack.Execute(null);
+                Assert.IsType<ImageByDateGrouping>(page.CurrentGrouping);
+            }
+        }
+
+        [Fact]
+        public async Task PushToQueueSendsTheTracksOfThePickedAlbumToTheTv()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var album = Assert.Single(await library.GetTracksByGroupAsync(GroupType.Albums_All));
+                var tv = new TvQueue();
+                var page = NewMediaPage(library, tv);
+
+                page.IsSelectionMode = true;
+                page.PushToQueueCommand.Execute(new object[] { album });
+                Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
+                Assert.Equal("song.mp3", Assert.Single(tv.Pushed.Task.Result).Name);
             }
         }
     }

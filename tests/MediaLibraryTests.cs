@@ -172,7 +172,7 @@ namespace Tests
         }
     
         [Fact]
-        public async Task OpenShowsThePickedFolderThenThePickedPictureInThePlayerAndBackReturns()
+        public async Task OpenShowsThePickedFolderThenThePickedPictureInThePlayerAndBackReturnsAndAMusicFolderShowsItsTracks()
         {
             string folder = MakeMediaFolder();
             using (var library = await NewLibrary(Settings()))
@@ -190,6 +190,11 @@ namespace Tests
                 page.GoBack.Execute(null);
                 page.GoBack.Execute(null);
                 Assert.IsType<ImageByDateGrouping>(page.CurrentGrouping);
+
+                page.OpenCommand.Execute(new Content[] { Assert.Single(await library.GetTracksByGroupAsync(GroupType.Folder)) });
+                var musicFolder = Assert.IsType<MusicByFolderDetailedGrouping>(page.CurrentGrouping);
+                await musicFolder.UpdateContentAsync();
+                Assert.Equal("song.mp3", Assert.Single(musicFolder.Content).Name);
             }
         }
 

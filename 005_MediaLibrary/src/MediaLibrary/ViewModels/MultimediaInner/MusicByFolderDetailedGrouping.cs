@@ -26,9 +26,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
         {
             MultimediaViewModel multimediaViewModel = parent as MultimediaViewModel;
 
-            // Replaces Content with the library's tracks for this folder's ID; GroupType.Folder
-            // selects grouping by folder.
-            this.Content = await this.mediaLibrary.GetTracksByGroupAsync(GroupType.Folder, this.CurrentContainer.ID);
+            // Replaces Content with the library's tracks for this folder's ID.
+            this.Content = await this.mediaLibrary.GetTracksByGroupAsync(GroupType.Folders_InnerFolder, this.CurrentContainer.ID);
         }
     }
 }

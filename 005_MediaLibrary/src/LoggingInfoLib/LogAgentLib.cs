@@ -295,6 +295,13 @@ namespace LoggingInfoLib
 									arrlogLevelEvent[12] = logLevelEvent;
 							   }
 
+							   else if (objXmlReader.Value.Equals("MENU_PLAY", StringComparison.InvariantCultureIgnoreCase))
+							   {
+									objXmlReader.MoveToNextAttribute();
+									logLevelEvent = int.Parse(objXmlReader.Value);
+									arrlogLevelEvent[13] = logLevelEvent;
+							   }
+
 							   else if (objXmlReader.Value.Equals("SUCCESS_PAIRING", StringComparison.InvariantCultureIgnoreCase))
 							   {
 									objXmlReader.MoveToNextAttribute();

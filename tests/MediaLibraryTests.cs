@@ -124,5 +124,84 @@ namespace Tests
                 Assert.Equal(1, exist);
             }
         }
+
+        private static byte[] Get(string serverUrl, string path, out string head)
+        {
+            var uri = new Uri(serverUrl);
+            using (var client = new System.Net.Sockets.TcpClient(uri.Host, uri.Port))
+            using (var stream = client.GetStream())
+            using (var all = new MemoryStream())
+            {
+                byte[] request = System.Text.Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: " + uri.Authority + "\r\n\r\n");
+                stream.Write(request, 0, request.Length);
+                stream.CopyTo(all);
+                byte[] bytes = all.ToArray();
+                int end = System.Text.Encoding.ASCII.GetString(bytes).IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                head = System.Text.Encoding.ASCII.GetString(bytes, 0, end);
+                return bytes.Skip(end + 4).ToArray();
+            }
+        }
+
+        [Fact]
+        public void IconHandlerServesAPictureFromDataBesideTheProgramAsPngAndRefusesANameOutsideIt()
+        {
+            string home = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
+            string name = Path.GetRandomFileName() + ".png";
+            Directory.CreateDirectory(Path.Combine(home, "data"));
+            using (var picture = new System.Drawing.Bitmap(3, 2))
+            {
+                picture.SetPixel(1, 1, System.Drawing.Color.Red);
+                picture.Save(Path.Combine(home, "data", name), System.Drawing.Imaging.ImageFormat.Png);
+                picture.Save(Path.Combine(home, name), System.Drawing.Imaging.ImageFormat.Png);
+            }
+            try
+            {
+                using (var server = new HTTP.HttpServer("127.0.0.1", 0))
+                {
+                    server.AddHandler(new MediaLibrary.Multisharing.MultiScreen.HttpHandler.IconHandler(null));
+                    byte[] body = Get(server.ServerUrl, "/icon/" + name, out string head);
+                    Assert.StartsWith("HTTP/1.1 200", head);
+                    Assert.Contains("Content-Type: image/png", head);
+                    Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, body.Take(4));
+                    using (var served = new System.Drawing.Bitmap(new MemoryStream(body)))
+                        Assert.Equal(System.Drawing.Color.Red.ToArgb(), served.GetPixel(1, 1).ToArgb());
+
+                    Get(server.ServerUrl, "/icon/../" + name, out head);
+                    Assert.StartsWith("HTTP/1.1 500", head);
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(home, "data", name));
+                File.Delete(Path.Combine(home, name));
+            }
+        }
+
+        [Fact]
+        public async Task LoggingPostsAFullBatchToThePolicyUrlAndReportsAServerThatIsGone()
+        {
+            string received;
+            using (var server = new StandInLogServer())
+            {
+                LoggingInfoLib.LogGenaration.StartThread();
+                string folder = LoggingInfoLib.LogGenaration.tempFolderPath;
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(folder + "configExpPeriod.txt", "2100-01-01T00:00:00");
+                File.WriteAllText(folder + "logpolicyconfig.xml", "<policy><expiry val=\"2100-01-01T00:00:00\"/><service name=\"smartview_window\" url=\"" + server.Url
+                    + "\" quemax=\"2\" expiration=\"600\" level=\"1\"><event name=\"MENU_PLAY\" level=\"2\"/></service></policy>");
+                LoggingInfoLib.LogGenaration.firstEventTime = DateTime.Now.ToUniversalTime();
+                LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "APP_START" });
+                LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "HOME", eventParam = "x" });
+                for (int i = 0; i < 100 && server.Received.Count == 0; i++)
+                    await Task.Delay(100);
+                received = Assert.Single(server.Received);
+            }
+            Assert.Contains("&c=EV020&e=APP_START", received);
+            Assert.Contains("&c=PG002&e=HOME", received);
+
+            string result = LoggingInfoLib.LogginInfoLib.LoggingInfo("MENU_PLAY");
+            LoggingInfoLib.LogGenaration.StopThread();
+            Assert.True(result == "failure" || result.StartsWith("Exception"), result);
+        }
     }
 }

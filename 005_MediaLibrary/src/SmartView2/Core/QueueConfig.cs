@@ -1,0 +1,6 @@
+namespace SmartView2.Core
+{
+    public class QueueConfig
+    {
+    }
+}

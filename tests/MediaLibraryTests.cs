@@ -4,6 +4,7 @@ using MediaLibrary.ViewModels.MultimediaInner;
 using SmartView2.Core;
 using SmartView2.Core.DataModels;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -213,6 +214,70 @@ namespace Tests
                 page.PushToQueueCommand.Execute(new object[] { album });
                 Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
                 Assert.Equal("song.mp3", Assert.Single(tv.Pushed.Task.Result).Name);
+            }
+        }
+
+        // The picture and the song, in that order, on the program's HTTP server.
+        private static async Task<ObservableCollection<Content>> PictureAndSong(IMediaLibrary library)
+        {
+            await library.AddMediaAsync(new[] { MakeMediaFolder() });
+            return new ObservableCollection<Content>(library.Media.Where(i => i.ContentType != ContentType.Video).OrderBy(i => i.Name));
+        }
+
+        [Fact]
+        public async Task PushedItemsGoToTheTvOneAfterTheOtherAndAPushAgainCountsThemRepeated()
+        {
+            using (var library = await NewLibrary(Settings()))
+            using (var server = new HTTP.HttpServer("127.0.0.1", 0))
+            using (var tv = new MultiScreenTV())
+            {
+                server.AddHandler(new DLNA.HttpHandler.ContentFileHandler(library));
+                var items = await PictureAndSong(library);
+                var service = new SmartView2.Native.MultiScreen.MultiScreenService(server.ServerUrl, tv.Url);
+                var sent = new BlockingCollection<int>();
+                MediaQueueEventArgs queued = null;
+                service.PushToTvEnded += (s, e) => sent.Add(service.Index);
+                service.PushToTvQueueEnded += (s, e) => queued = e;
+
+                new MultiScreenViewModel(service).PushToQueue.Execute(items);
+                Assert.Equal(2, queued.AddedFiles);
+                Assert.True(sent.TryTake(out int index, 5000));
+                Assert.Equal(0, index);
+                Assert.Equal(File.ReadAllBytes(items[0].Path), Assert.Single(tv.Fetched));
+                Assert.True(items[0].IsContentSend);
+
+                service.PushMediaToTvQueue(items);
+                Assert.Equal(0, queued.AddedFiles);
+                Assert.Equal(2, queued.RepeatedFiles);
+                Assert.False(sent.TryTake(out index, 1500));
+
+                tv.Finish();
+                Assert.True(sent.TryTake(out index, 5000));
+                Assert.Equal(1, index);
+                Assert.Equal(File.ReadAllBytes(items[1].Path), tv.Fetched[1]);
+            }
+        }
+
+        [Fact]
+        public async Task AMissingFileIsReportedAndSkippedAndASourceTheTvCannotFetchFails()
+        {
+            using (var library = await NewLibrary(Settings()))
+            using (var server = new HTTP.HttpServer("127.0.0.1", 0))
+            using (var tv = new MultiScreenTV())
+            {
+                var items = await PictureAndSong(library);
+                var service = new SmartView2.Native.MultiScreen.MultiScreenService(server.ServerUrl, tv.Url);
+                var events = new BlockingCollection<string>();
+                service.MultiscreenMediaFileNotFound += (s, e) => events.Add("not found " + service.Index);
+                service.MultiScreenContentFailed += (s, e) => events.Add("failed " + service.Index);
+                File.Delete(items[0].Path);
+
+                service.PushMediaToTvQueue(items);
+                Assert.True(events.TryTake(out string first, 5000));
+                Assert.Equal("not found 0", first);
+                Assert.True(events.TryTake(out string second, 5000));
+                Assert.Equal("failed 1", second);
+                Assert.False(items[1].IsContentSend);
             }
         }
     }

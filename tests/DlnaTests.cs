@@ -78,7 +78,10 @@ namespace Tests
                 Assert.Contains("<errorCode>501</errorCode>", new StreamReader(fault.Response.GetResponseStream()).ReadToEnd());
 
                 server.Close();
-                Assert.Contains(notices.GetConsumingEnumerable().Take(8), i => i["NTS"] == "ssdp:byebye" && i["NT"] == "upnp:rootdevice");
+                while (notices.TryTake(out notice, 2000) && notice["NTS"] != "ssdp:byebye")
+                {
+                }
+                Assert.Equal("upnp:rootdevice ssdp:byebye", notice["NT"] + " " + notice["NTS"]);
             }
             library.Dispose();
         }

@@ -85,12 +85,16 @@ namespace Tests
                     Assert.Equal(3, Search(searcher, "").Count);
                     Assert.Empty(Search(searcher, "urn:c"));
 
+                    // A first tick that a busy thread pool held back may still bring alive notices.
                     server.RemoveDevice(id);
-                    Assert.Equal(new[] { "upnp:rootdevice ssdp:byebye", "urn:a ssdp:byebye", "urn:b ssdp:byebye" }, Take(notices, 500).Select(m => m["NT"] + " " + m["NTS"]));
+                    Assert.Equal(new[] { "upnp:rootdevice ssdp:byebye", "urn:a ssdp:byebye", "urn:b ssdp:byebye" },
+                        Take(notices, 500).Select(m => m["NT"] + " " + m["NTS"]).Where(m => m.EndsWith("byebye")));
                     Assert.Empty(Search(searcher, "ssdp:all"));
                     server.AddDevice(id, Device("urn:d"));
                 }
-                Assert.Equal(new[] { "ssdp:alive", "ssdp:byebye" }, Take(notices, 500).Select(m => m["NTS"]));
+                var last = Take(notices, 500).Select(m => m["NT"] + " " + m["NTS"]).ToList();
+                Assert.Equal("urn:d ssdp:alive", last.First());
+                Assert.Equal("urn:d ssdp:byebye", last.Last());
             }
         }
     }

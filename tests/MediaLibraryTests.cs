@@ -338,17 +338,22 @@ namespace Tests
         }
 
         [Fact]
-        public async Task AMissingFileIsReportedAndSkippedAndASourceTheTvCannotFetchFails()
+        public async Task AMissingFileIsReportedAndSkippedASourceTheTvCannotFetchFailsAndAnUnsupportedFormatIsReported()
         {
             using (var library = await NewLibrary(Settings()))
             using (var server = new HTTP.HttpServer("127.0.0.1", 0))
             using (var tv = new MultiScreenTV())
             {
                 var items = await PictureAndSong(library);
+                string clip = Path.Combine(Path.GetDirectoryName(items[0].Path), "clip.mov");
+                File.WriteAllBytes(clip, new byte[8]);
+                await library.AddMediaAsync(new[] { clip });
+                items.Add(library.Media.Single(i => i.Path == clip));
                 var service = new SmartView2.Native.MultiScreen.MultiScreenService(server.ServerUrl, tv.Url);
                 var events = new BlockingCollection<string>();
                 service.MultiscreenMediaFileNotFound += (s, e) => events.Add("not found " + service.Index);
                 service.MultiScreenContentFailed += (s, e) => events.Add("failed " + service.Index);
+                service.ContentUnSupported += (s, e) => events.Add("unsupported " + service.Index);
                 File.Delete(items[0].Path);
 
                 service.PushMediaToTvQueue(items);
@@ -357,6 +362,9 @@ namespace Tests
                 Assert.True(events.TryTake(out string second, 5000));
                 Assert.Equal("failed 1", second);
                 Assert.False(items[1].IsContentSend);
+                service.QueueNext(2);
+                Assert.True(events.TryTake(out string third, 5000));
+                Assert.Equal("unsupported 2", third);
             }
         }
     }

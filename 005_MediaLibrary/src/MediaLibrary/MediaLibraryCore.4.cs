@@ -276,6 +276,9 @@ namespace MediaLibrary
                                              isFavorite);
                     file.Parent = directory.ID;
                     file.ContentType = contentType;
+                    file.IsContentSupported = supportedMediaPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower()));
+                    if (!file.IsContentSupported)
+                        isUnsupportedCount++;
                     if (file is Track track && !UpdateTrack(track))
                         return 0;
                     directory.Contents.Add(file);

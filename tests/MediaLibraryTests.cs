@@ -171,7 +171,7 @@ namespace Tests
                 Assert.Equal(1, exist);
             }
         }
-    
+
         [Fact]
         public async Task OpenShowsThePickedFolderThenThePickedPictureInThePlayerAndBackReturnsAndAMusicFolderShowsItsTracks()
         {

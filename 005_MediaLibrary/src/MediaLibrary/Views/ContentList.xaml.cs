@@ -39,7 +39,7 @@ namespace MediaLibrary.Views
 
         private void OnPushToQueue(object sender, RoutedEventArgs e)
         {
-            if (Page.IsSelectionMode || list.SelectedItem is MediaFolder)
+            if (list.SelectedItems.Count > 0 && (Page.IsSelectionMode || list.SelectedItem is MediaFolder))
                 Page.PushToQueueCommand.Execute(Picked);
         }
     }

@@ -95,6 +95,7 @@ namespace Tests
                 var last = Take(notices, 500).Select(m => m["NT"] + " " + m["NTS"]).ToList();
                 Assert.Equal("urn:d ssdp:alive", last.First());
                 Assert.Equal("urn:d ssdp:byebye", last.Last());
+                Assert.Empty(Search(searcher, "ssdp:all"));
             }
         }
     }

@@ -51,13 +51,19 @@ namespace SSDP
                 this.notificationTimer.Dispose();
 
                 lock (this.devices)
-                foreach (DeviceInfo device in this.devices.Values)
                 {
-                    this.NotifyDevice(device, "byebye");
+                    foreach (DeviceInfo device in this.devices.Values)
+                    {
+                        this.NotifyDevice(device, "byebye");
 
-                    foreach (DeviceInfo embeddedDevice in device.Devices)
-                        this.NotifyDevice(embeddedDevice, "byebye");
+                        foreach (DeviceInfo embeddedDevice in device.Devices)
+                            this.NotifyDevice(embeddedDevice, "byebye");
+                    }
+                    this.devices.Clear();
                 }
+
+                this.networkTransport.MessageReceived -= networkTransport_MessageReceived;
+                this.networkTransport.Dispose();
             }
         }
 

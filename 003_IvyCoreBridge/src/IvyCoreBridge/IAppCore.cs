@@ -157,6 +157,8 @@ namespace IvyCoreBridge
                 delegateHandle_added.Free();
             if (delegateHandle_deleted.IsAllocated)
                 delegateHandle_deleted.Free();
+            if (delegateHandle_keyboard.IsAllocated)
+                delegateHandle_keyboard.Free();
         }
         #endregion
         public void StartDeviceDiscovery()
@@ -242,8 +244,7 @@ namespace IvyCoreBridge
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Handles are freed only on the finalizer path (disposing false). Dispose() takes the
-            // other branch.
+            // Handles are freed on both paths; managed state is released only by Dispose().
             if (!disposing)
             {
                 ReleaseHandles();
@@ -252,6 +253,7 @@ namespace IvyCoreBridge
             {
 
                 ReleaseManaged();
+                ReleaseHandles();
             }
         }
         #region IDisposable Members

@@ -21,7 +21,7 @@ namespace Tests
         }
 
         [Fact]
-        public async Task ShowDialogAsyncCompletesWithTheClosePopupResultOrWithNullOnDispose()
+        public async Task ShowDialogAsyncCompletesWithTheClosePopupResultForEveryCallerOrWithNullOnDispose()
         {
             var controller = NewController();
             var yesNo = new YesNoPopupViewModel("title", "message", "check", true);
@@ -39,6 +39,18 @@ namespace Tests
                 Assert.True(result.Decision);
                 Assert.True(result.CheckBoxState);
                 Assert.Empty(controller.PopupsCollection);
+            }
+
+            var twice = new YesNoPopupViewModel("title", "message", "check", false);
+            using (var popup = controller.CreatePopup(twice, true))
+            {
+                var first = popup.ShowDialogAsync();
+                var second = popup.ShowDialogAsync("again");
+                twice.NoCommand.Execute(null);
+
+                Assert.True(first.IsCompleted);
+                Assert.False(Assert.IsType<AlternativePopupEventArgs>(await first).Decision);
+                Assert.Same(await first, await second);
             }
 
             var pending = controller.CreatePopup(new YesNoPopupViewModel("title", "message", "check", false), true);

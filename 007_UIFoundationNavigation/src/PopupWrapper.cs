@@ -81,14 +81,14 @@ namespace UIFoundation.Navigation
 		{
 			Show();
 			// Created after Show, because Show returns early while a task source exists.
-			showAsyncTask = new TaskCompletionSource<object>();
+			showAsyncTask = showAsyncTask ?? new TaskCompletionSource<object>();
 			return showAsyncTask.Task;
 		}
 
 		public Task<object> ShowDialogAsync(object p)
 		{
 			Show(p);
-			showAsyncTask = new TaskCompletionSource<object>();
+			showAsyncTask = showAsyncTask ?? new TaskCompletionSource<object>();
 			return showAsyncTask.Task;
 		}
 

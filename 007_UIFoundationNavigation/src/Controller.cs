@@ -149,10 +149,10 @@ namespace UIFoundation.Navigation
                             backStack.Push(currentViewModel);
                     }
 
-                    // When the target is multimedia and any multimedia screen is on the stack, the
-                    // top entry is popped and reused in place of the passed viewModel. The reused
-                    // instance gets no OnCreateAsync, only OnNavigateToAsync.
-                    var countBackStack = backStack.Count(v => (v.Typevm == NavigationAwareViewModel.TypeViewModel.multimedia));
+                    // When the target is multimedia and the top back-stack entry is a multimedia
+                    // screen, that entry is popped and reused in place of the passed viewModel. The
+                    // reused instance gets no OnCreateAsync, only OnNavigateToAsync.
+                    var countBackStack = backStack.Take(1).Count(v => (v.Typevm == NavigationAwareViewModel.TypeViewModel.multimedia));
                     //Se la prima operazione è stata da multimediale a multimediale, allora recupero l'ultimo elemento multimediale
                     if (countBackStack > 0 && typevm == NavigationAwareViewModel.TypeViewModel.multimedia)
                     {

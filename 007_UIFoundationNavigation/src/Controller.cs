@@ -229,7 +229,8 @@ namespace UIFoundation.Navigation
 
         /// <summary>
         /// Goes back to the nearest back-stack entry of vmType, destroying the current screen and
-        /// every entry above the target. Returns false when vmType is already the current screen.
+        /// every entry above the target. Returns false when vmType is already the current screen or
+        /// is not on the back stack.
         /// </summary>
         public async Task<bool> GoBack(Type vmType)
         {
@@ -249,10 +250,7 @@ namespace UIFoundation.Navigation
                     if (vmType == CurrentVM.GetType())
                         return false;
 
-                    // This counts matching entries rather than finding a position. A count of zero
-                    // is raised to one, so the branch below is always taken.
                     int index = backStack.Count(v => v.GetType() == vmType);
-                    if (index == 0) ++index;
 
                     if (index > 0)
                     {

@@ -325,11 +325,10 @@ namespace UIFoundation.Navigation
                 }
                 CurrentVM = null;
 
-                // Back-stack entries here are only destroyed; their popup relations are not
-                // disposed in this loop.
                 while (backStack.Count > 0)
                 {
                     var vmToDestroy = backStack.Pop();
+                    DisposeViewModelRelations(vmToDestroy);
                     await vmToDestroy.OnDestroyAsync();
                 }
                 Debug.WriteLine("Controller: Dispose end");

@@ -149,10 +149,10 @@ namespace UIFoundation.Navigation
                             backStack.Push(currentViewModel);
                     }
 
-                    // When the target is multimedia and any multimedia screen is on the stack, the
-                    // top entry is popped and reused in place of the passed viewModel. The reused
-                    // instance gets no OnCreateAsync, only OnNavigateToAsync.
-                    var countBackStack = backStack.Count(v => (v.Typevm == NavigationAwareViewModel.TypeViewModel.multimedia));
+                    // When the target is multimedia and the top back-stack entry is a multimedia
+                    // screen, that entry is popped and reused in place of the passed viewModel. The
+                    // reused instance gets no OnCreateAsync, only OnNavigateToAsync.
+                    var countBackStack = backStack.Take(1).Count(v => (v.Typevm == NavigationAwareViewModel.TypeViewModel.multimedia));
                     //Se la prima operazione è stata da multimediale a multimediale, allora recupero l'ultimo elemento multimediale
                     if (countBackStack > 0 && typevm == NavigationAwareViewModel.TypeViewModel.multimedia)
                     {
@@ -229,7 +229,8 @@ namespace UIFoundation.Navigation
 
         /// <summary>
         /// Goes back to the nearest back-stack entry of vmType, destroying the current screen and
-        /// every entry above the target. Returns false when vmType is already the current screen.
+        /// every entry above the target. Returns false when vmType is already the current screen or
+        /// is not on the back stack.
         /// </summary>
         public async Task<bool> GoBack(Type vmType)
         {
@@ -249,10 +250,7 @@ namespace UIFoundation.Navigation
                     if (vmType == CurrentVM.GetType())
                         return false;
 
-                    // This counts matching entries rather than finding a position. A count of zero
-                    // is raised to one, so the branch below is always taken.
                     int index = backStack.Count(v => v.GetType() == vmType);
-                    if (index == 0) ++index;
 
                     if (index > 0)
                     {
@@ -327,11 +325,10 @@ namespace UIFoundation.Navigation
                 }
                 CurrentVM = null;
 
-                // Back-stack entries here are only destroyed; their popup relations are not
-                // disposed in this loop.
                 while (backStack.Count > 0)
                 {
                     var vmToDestroy = backStack.Pop();
+                    DisposeViewModelRelations(vmToDestroy);
                     await vmToDestroy.OnDestroyAsync();
                 }
                 Debug.WriteLine("Controller: Dispose end");

@@ -128,6 +128,23 @@ namespace Tests
         }
 
         [Fact]
+        public async Task AddingByKindScansFoldersWithADotInTheirNameAndSkipsAFileWithoutExtension()
+        {
+            string holiday = MakeMediaFolder(), folder = holiday + ".2020";
+            Directory.Move(holiday, folder);
+            Directory.Move(Path.Combine(folder, "Clips"), Path.Combine(folder, ".Clips"));
+            File.WriteAllText(Path.Combine(folder, "README"), "notes");
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddContentAsync(new[] { folder });
+
+                Assert.Equal(3, library.Media.Count);
+                Assert.Equal("Holiday.2020", Assert.Single(await library.GetImagesByGroupAsync(GroupType.Folder)).Name);
+                Assert.Equal(".Clips", Assert.Single(await library.GetVideosByGroupAsync(GroupType.Folder)).Name);
+            }
+        }
+
+        [Fact]
         public async Task RemovalsTakeOutWhatTheyNameAndADeletedFileLeavesTheLibrary()
         {
             string folder = MakeMediaFolder();

@@ -55,7 +55,7 @@ namespace MediaLibrary
 
                 // A path with a trailing separator or a drive root has no file-name part and gives
                 // an empty string here. Such paths return 0 without being scanned.
-                string filename = Path.GetFileNameWithoutExtension(path);
+                string filename = Path.GetFileName(path);
                 string rootdir = Path.GetDirectoryName(path);
 
 
@@ -146,6 +146,8 @@ namespace MediaLibrary
             int mediaExist = 0;
 
             string extension = Path.GetExtension(path);
+            if (string.IsNullOrEmpty(extension))
+                return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
@@ -265,7 +267,7 @@ namespace MediaLibrary
                 if (directory.Contents.Any(i => i.Path == path))
                     return -1;
 
-                if (searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
+                if (!string.IsNullOrEmpty(System.IO.Path.GetExtension(path)) && searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
                 {
                     bool isFavorite = (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultMyFavouritePath)) ||
                                       (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultRecentPath));

@@ -384,7 +384,7 @@ namespace MediaLibrary
 
             var mediaFolder = new MediaFolder(directoryName)
             {
-                Name = Path.GetFileNameWithoutExtension(directoryName),
+                Name = Path.GetFileName(directoryName),
                 ContentType = contentType
             };
             // The new folder reports deletions through OnFolderModified.

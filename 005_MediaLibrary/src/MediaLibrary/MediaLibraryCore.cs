@@ -42,10 +42,7 @@ namespace MediaLibrary
             foreach (var path in paths)
             {
                 
-                // Any path with no extension is taken for a folder, so a file without an extension
-                // is scanned as a directory and a folder whose name contains a dot goes to
-                // TryAddFile.
-                if (string.IsNullOrEmpty(Path.GetExtension(path)))
+                if (Directory.Exists(path))
                 {
                     // If it's a directory, process all images in it
                     addedCount += await AddContentAsync(path, images, imageDirectories, ContentType.Image, imageSearchPattern);
@@ -204,8 +201,7 @@ namespace MediaLibrary
             foreach (var path in paths)
             {
 
-                // Same extension test as the image path, with the same folder and file limits.
-                if (string.IsNullOrEmpty(Path.GetExtension(path)))
+                if (Directory.Exists(path))
                 {
                     // If it's a directory, process all tracks in it
                     addedCount += await AddContentAsync(path, tracks, trackDirectories, ContentType.Music, trackSearchPattern);
@@ -247,8 +243,7 @@ namespace MediaLibrary
             foreach (var path in paths)
             {
 
-                // Same extension test as the image path, with the same folder and file limits.
-                if (string.IsNullOrEmpty(Path.GetExtension(path)))
+                if (Directory.Exists(path))
                 {
                     // If it's a directory, process all videos in it
                     addedCount += await AddContentAsync(path, videos, videoDirectories, ContentType.Movie, videoSearchPattern);

@@ -119,7 +119,9 @@ namespace Tests
 
                 int exist = 0;
                 library.ContentAlreadyExist += (s, e) => exist++;
+                progress = 0;
                 await library.AddMediaAsync(new[] { folder });
+                Assert.Equal(100, progress);
                 await library.AddMediaAsync(new[] { Path.Combine(folder, "beach.jpg") });
                 Assert.Equal(2, exist);
                 Assert.True(library.MediaItemExist);

@@ -101,18 +101,11 @@ namespace MediaLibrary
                     await TryAddMediaFile(fileinfo.FullName);
 
                     // Calculate the Progress
-                    if (MediaExist == 0)
-                    {
-                        // Progress advances only while MediaExist is 0. TryAddMediaFile adds the
-                        // result of AddContentAsync to MediaExist, so after any -1 result
-                        // (duplicate, unmatched pattern or directory) the counter stops for the
-                        // rest of the run.
-                        currentprogresscount++;
-                        // Integer percentage. For example, 37 * 100 / 150 gives 24. The
-                        // multiplication happens first so that early files do not round to 0.
-                        progresspercent = (currentprogresscount * 100) / totalfiles;
-                        OnProgressBarUpdate(progresspercent);
-                    }
+                    currentprogresscount++;
+                    // Integer percentage. For example, 37 * 100 / 150 gives 24. The
+                    // multiplication happens first so that early files do not round to 0.
+                    progresspercent = (currentprogresscount * 100) / totalfiles;
+                    OnProgressBarUpdate(progresspercent);
                 }
 
                 var dirinfos = new DirectoryInfo(path).EnumerateDirectories();

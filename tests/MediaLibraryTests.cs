@@ -276,6 +276,7 @@ namespace Tests
                     Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, body.Take(4));
                     using (var served = new System.Drawing.Bitmap(new MemoryStream(body)))
                         Assert.Equal(System.Drawing.Color.Red.ToArgb(), served.GetPixel(1, 1).ToArgb());
+                    File.Copy(Path.Combine(home, name), Path.Combine(home, "data", name), true);
 
                     Get(server.ServerUrl, "/icon/../" + name, out head);
                     Assert.StartsWith("HTTP/1.1 500", head);

@@ -39,8 +39,7 @@ namespace MediaLibrary.Multisharing.MultiScreen.HttpHandler
                 throw new UnauthorizedAccessException("Requested icon is outside the data folder.");
             }
             MemoryStream ms = new MemoryStream();
-            System.IO.Stream strm = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-
+            using (System.IO.Stream strm = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             using (var image = System.Drawing.Image.FromStream(strm))
             {
                 

@@ -46,8 +46,7 @@ namespace MediaLibrary.Multisharing.MultiScreen.HttpHandler
                 // Every image is re-encoded as PNG, whatever its source format.
                 image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
             }
-            bool isPng = val.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
-            var responseControl = new HTTP.HttpResponse(request, HttpCode.Ok, (isPng)? "image/png" : "image/jpeg", ms, "");
+            var responseControl = new HTTP.HttpResponse(request, HttpCode.Ok, "image/png", ms, "");
 
             return responseControl;
         }

@@ -292,15 +292,16 @@ namespace Tests
         [Fact]
         public async Task LoggingPostsAFullBatchToThePolicyUrlAndReportsAServerThatIsGone()
         {
-            string received;
+            string received, policy;
             using (var server = new StandInLogServer())
             {
                 LoggingInfoLib.LogGenaration.StartThread();
                 string folder = LoggingInfoLib.LogGenaration.tempFolderPath;
                 Directory.CreateDirectory(folder);
                 File.WriteAllText(folder + "configExpPeriod.txt", "2100-01-01T00:00:00");
-                File.WriteAllText(folder + "logpolicyconfig.xml", "<policy><expiry val=\"2100-01-01T00:00:00\"/><service name=\"smartview_window\" url=\"" + server.Url
-                    + "\" quemax=\"2\" expiration=\"600\" level=\"1\"><event name=\"MENU_PLAY\" level=\"2\"/></service></policy>");
+                policy = "<policy><expiry val=\"2100-01-01T00:00:00\"/><service name=\"smartview_window\" url=\"" + server.Url
+                    + "\" quemax=\"2\" expiration=\"600\" level=\"1\"><event name=\"MENU_PLAY\" level=\"2\"/></service></policy>";
+                File.WriteAllText(folder + "logpolicyconfig.xml", policy);
                 LoggingInfoLib.LogGenaration.firstEventTime = DateTime.Now.ToUniversalTime();
                 LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "APP_START" });
                 LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "HOME", eventParam = "x" });
@@ -314,6 +315,7 @@ namespace Tests
             string result = LoggingInfoLib.LogginInfoLib.LoggingInfo("MENU_PLAY");
             LoggingInfoLib.LogGenaration.StopThread();
             Assert.True(result == "failure" || result.StartsWith("Exception"), result);
+            File.WriteAllText(LoggingInfoLib.LogGenaration.tempFolderPath + "logpolicyconfig.xml", policy);
         }
 
         // The picture and the song, in that order, on the program's HTTP server.

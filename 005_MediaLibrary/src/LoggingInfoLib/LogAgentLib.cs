@@ -172,7 +172,7 @@ namespace LoggingInfoLib
 			// 0.
 			arrlogLevelEvent = new int[ConstantVariables.numOfEvents];
 			string path = LogGenaration.tempFolderPath + ConstantVariables.XMLFile;
-			XmlTextReader objXmlReader = new XmlTextReader(path);
+			using XmlTextReader objXmlReader = new XmlTextReader(path);
 			objXmlReader.XmlResolver = null;
 			bool entryFound = false;
 			bool run = true;

@@ -157,8 +157,8 @@ namespace LoggingInfoLib
 			WebRequest req = WebRequest.Create(uri);
 			req.Headers.Add("CountryCode", "KR");
 
-			WebResponse resp = req.GetResponse();
-			StreamReader reader = new StreamReader(resp.GetResponseStream(), Encoding.Default);
+			using WebResponse resp = req.GetResponse();
+			using StreamReader reader = new StreamReader(resp.GetResponseStream(), Encoding.Default);
 			string responseString = reader.ReadToEnd();
 
 			File.WriteAllText(LogGenaration.tempFolderPath + ConstantVariables.XMLFile, responseString);

@@ -156,7 +156,7 @@ namespace MediaLibrary
 
             foreach (var genreId in genreIds)
             {
-                await Task.Factory.StartNew(async () =>
+                await await Task.Factory.StartNew(async () =>
                 {
                     Genre genre = null;
                     lock (genres)

@@ -482,7 +482,7 @@ namespace MediaLibrary
                     // Remove all folder which match selected critrea.
                     lock (images)
                     {
-                        var pathToRemove = images.Where(dir => dir.Path == path);
+                        var pathToRemove = images.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             images.Remove(folder);
@@ -491,7 +491,7 @@ namespace MediaLibrary
 
                     lock (tracks)
                     {
-                        var pathToRemove = tracks.Where(dir => dir.Path == path);
+                        var pathToRemove = tracks.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             tracks.Remove(folder);
@@ -500,7 +500,7 @@ namespace MediaLibrary
 
                     lock (videos)
                     {
-                        var pathToRemove = videos.Where(dir => dir.Path == path);
+                        var pathToRemove = videos.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             videos.Remove(folder);

@@ -167,6 +167,7 @@ namespace MediaLibrary
                         {
                             try
                             {
+                                string artist = null, TrackDuration = null;
                                 if (contentType == ContentType.Track)
                                 {
                                     var tfile = TagLib.File.Create(path);
@@ -176,9 +177,9 @@ namespace MediaLibrary
                                     // TimeSpan.Hours only runs from 0 to 23, so whole days are not
                                     // shown.
                                     TrackDuration = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", duration.Hours, duration.Minutes, duration.Seconds, duration.Milliseconds);
-                                    // TrackDuration and artist are members that are set here and
-                                    // then copied onto the new track. A missing album artist
-                                    // becomes "Unknown Artist".
+                                    // TrackDuration and artist are set here and then copied onto
+                                    // the new track. A missing album artist becomes
+                                    // "Unknown Artist".
                                     artist = tfile.Tag.FirstAlbumArtist;
                                     if (artist == null)
                                     {
@@ -223,6 +224,7 @@ namespace MediaLibrary
                             try
                             {
                                 string fileName = Path.GetFileName(path);
+                                string FileSize = null, VideoDuration = null;
 
                                 if (contentType == ContentType.Image)
                                 {
@@ -312,7 +314,7 @@ namespace MediaLibrary
                                     // The shell Duration value is in 100-nanosecond units. For
                                     // example, 1,234,560,000 units is 123,456 ms, which is 123.456
                                     // s and is shown as "00:02:03". A missing or non-positive
-                                    // value leaves VideoDuration as it was.
+                                    // value leaves VideoDuration empty.
                                     double.TryParse(shellFile.Properties.System.Media.Duration.Value.ToString(), out var dur);
                                     if (dur > 0)
                                     {

@@ -53,10 +53,6 @@ namespace MediaLibrary
         private int currentprogresscount;
         private int progresspercent;
         private string localDataDir;
-        private string artist;
-        private string TrackDuration;
-        private string VideoDuration;
-        private string FileSize;
 
         public MediaLibraryCore(string settingsFolder)
         {

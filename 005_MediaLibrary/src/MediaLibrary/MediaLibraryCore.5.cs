@@ -125,7 +125,7 @@ namespace MediaLibrary
                             return 0;
                         }
 
-                        string extension = Path.GetExtension(path);
+                        string extension = Path.GetExtension(path).ToLower();
                         // A file with no extension, or whose extension matches no entry in
                         // searchPattern, is skipped.
                         if (string.IsNullOrEmpty(extension) || string.IsNullOrEmpty(searchPattern.FirstOrDefault(i => i.Contains(extension))))

@@ -238,7 +238,7 @@ namespace MediaLibrary
                                         {
                                             using (FileStream fs = new FileInfo(path).OpenRead())
                                             {
-                                                System.Drawing.Image someSImage = System.Drawing.Image.FromStream(fs);
+                                                using System.Drawing.Image someSImage = System.Drawing.Image.FromStream(fs);
 
                                                 // The scale keeps the aspect ratio and fits the
                                                 // picture inside 3840x2160. For example, 7680x4320
@@ -252,7 +252,7 @@ namespace MediaLibrary
                                                 int someWidth = (int)(someSImage.Width * someSize);
                                                 int someHeight = (int)(someSImage.Height * someSize);
 
-                                                var someDBitmap = new System.Drawing.Bitmap(someWidth, someHeight);
+                                                using var someDBitmap = new System.Drawing.Bitmap(someWidth, someHeight);
                                                 using (var someDGrP = System.Drawing.Graphics.FromImage(someDBitmap))
                                                 {
                                                     someDGrP.DrawImage(someSImage, 0, 0, someWidth, someHeight);

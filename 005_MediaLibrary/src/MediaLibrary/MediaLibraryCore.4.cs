@@ -273,7 +273,7 @@ namespace MediaLibrary
                     file.ContentType = contentType;
                     file.IsContentSupported = supportedMediaPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower()));
                     if (!file.IsContentSupported)
-                        isUnsupportedCount++;
+                        System.Threading.Interlocked.Increment(ref isUnsupportedCount);
                     if (file is Track track && !UpdateTrack(track))
                         return 0;
                     directory.Contents.Add(file);

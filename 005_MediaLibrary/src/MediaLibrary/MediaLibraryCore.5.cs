@@ -353,7 +353,7 @@ namespace MediaLibrary
                             if (string.IsNullOrEmpty(supportedMediaPattern.FirstOrDefault(i => i.Contains(extension))))
                             {
                                 media.IsContentSupported = false;
-                                isUnsupportedCount++;
+                                System.Threading.Interlocked.Increment(ref isUnsupportedCount);
                             }
 
                             // New content always starts as not played and not sent.

@@ -308,6 +308,8 @@ namespace Tests
                 for (int i = 0; i < 100 && server.Received.Count == 0; i++)
                     await Task.Delay(100);
                 received = Assert.Single(server.Received);
+                for (int i = 0; i < 100 && LoggingInfoLib.LogGenaration.eventCount != 0; i++)
+                    await Task.Delay(100);
             }
             Assert.Contains("&c=EV020&e=APP_START", received);
             Assert.Contains("&c=PG002&e=HOME", received);

@@ -119,11 +119,30 @@ namespace Tests
 
                 int exist = 0;
                 library.ContentAlreadyExist += (s, e) => exist++;
+                progress = 0;
                 await library.AddMediaAsync(new[] { folder });
+                Assert.Equal(100, progress);
                 await library.AddMediaAsync(new[] { Path.Combine(folder, "beach.jpg") });
                 Assert.Equal(2, exist);
                 Assert.True(library.MediaItemExist);
                 Assert.Equal(3, library.Media.Count);
+            }
+        }
+
+        [Fact]
+        public async Task AddingByKindScansFoldersWithADotInTheirNameAndSkipsAFileWithoutExtension()
+        {
+            string holiday = MakeMediaFolder(), folder = holiday + ".2020";
+            Directory.Move(holiday, folder);
+            Directory.Move(Path.Combine(folder, "Clips"), Path.Combine(folder, ".Clips"));
+            File.WriteAllText(Path.Combine(folder, "README"), "notes");
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddContentAsync(new[] { folder });
+
+                Assert.Equal(3, library.Media.Count);
+                Assert.Equal("Holiday.2020", Assert.Single(await library.GetImagesByGroupAsync(GroupType.Folder)).Name);
+                Assert.Equal(".Clips", Assert.Single(await library.GetVideosByGroupAsync(GroupType.Folder)).Name);
             }
         }
 
@@ -257,6 +276,7 @@ namespace Tests
                     Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, body.Take(4));
                     using (var served = new System.Drawing.Bitmap(new MemoryStream(body)))
                         Assert.Equal(System.Drawing.Color.Red.ToArgb(), served.GetPixel(1, 1).ToArgb());
+                    File.Copy(Path.Combine(home, name), Path.Combine(home, "data", name), true);
 
                     Get(server.ServerUrl, "/icon/../" + name, out head);
                     Assert.StartsWith("HTTP/1.1 500", head);
@@ -272,21 +292,24 @@ namespace Tests
         [Fact]
         public async Task LoggingPostsAFullBatchToThePolicyUrlAndReportsAServerThatIsGone()
         {
-            string received;
+            string received, policy;
             using (var server = new StandInLogServer())
             {
                 LoggingInfoLib.LogGenaration.StartThread();
                 string folder = LoggingInfoLib.LogGenaration.tempFolderPath;
                 Directory.CreateDirectory(folder);
                 File.WriteAllText(folder + "configExpPeriod.txt", "2100-01-01T00:00:00");
-                File.WriteAllText(folder + "logpolicyconfig.xml", "<policy><expiry val=\"2100-01-01T00:00:00\"/><service name=\"smartview_window\" url=\"" + server.Url
-                    + "\" quemax=\"2\" expiration=\"600\" level=\"1\"><event name=\"MENU_PLAY\" level=\"2\"/></service></policy>");
+                policy = "<policy><expiry val=\"2100-01-01T00:00:00\"/><service name=\"smartview_window\" url=\"" + server.Url
+                    + "\" quemax=\"2\" expiration=\"600\" level=\"1\"><event name=\"MENU_PLAY\" level=\"2\"/></service></policy>";
+                File.WriteAllText(folder + "logpolicyconfig.xml", policy);
                 LoggingInfoLib.LogGenaration.firstEventTime = DateTime.Now.ToUniversalTime();
                 LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "APP_START" });
                 LoggingInfoLib.LogGenaration.LogEntries.Enqueue(new LoggingInfoLib.LogEntry { eventName = "HOME", eventParam = "x" });
                 for (int i = 0; i < 100 && server.Received.Count == 0; i++)
                     await Task.Delay(100);
                 received = Assert.Single(server.Received);
+                for (int i = 0; i < 100 && LoggingInfoLib.LogGenaration.eventCount != 0; i++)
+                    await Task.Delay(100);
             }
             Assert.Contains("&c=EV020&e=APP_START", received);
             Assert.Contains("&c=PG002&e=HOME", received);
@@ -294,6 +317,7 @@ namespace Tests
             string result = LoggingInfoLib.LogginInfoLib.LoggingInfo("MENU_PLAY");
             LoggingInfoLib.LogGenaration.StopThread();
             Assert.True(result == "failure" || result.StartsWith("Exception"), result);
+            File.WriteAllText(LoggingInfoLib.LogGenaration.tempFolderPath + "logpolicyconfig.xml", policy);
         }
 
         // The picture and the song, in that order, on the program's HTTP server.

@@ -55,7 +55,7 @@ namespace MediaLibrary
 
                 // A path with a trailing separator or a drive root has no file-name part and gives
                 // an empty string here. Such paths return 0 without being scanned.
-                string filename = Path.GetFileNameWithoutExtension(path);
+                string filename = Path.GetFileName(path);
                 string rootdir = Path.GetDirectoryName(path);
 
 
@@ -101,18 +101,11 @@ namespace MediaLibrary
                     await TryAddMediaFile(fileinfo.FullName);
 
                     // Calculate the Progress
-                    if (MediaExist == 0)
-                    {
-                        // Progress advances only while MediaExist is 0. TryAddMediaFile adds the
-                        // result of AddContentAsync to MediaExist, so after any -1 result
-                        // (duplicate, unmatched pattern or directory) the counter stops for the
-                        // rest of the run.
-                        currentprogresscount++;
-                        // Integer percentage. For example, 37 * 100 / 150 gives 24. The
-                        // multiplication happens first so that early files do not round to 0.
-                        progresspercent = (currentprogresscount * 100) / totalfiles;
-                        OnProgressBarUpdate(progresspercent);
-                    }
+                    currentprogresscount++;
+                    // Integer percentage. For example, 37 * 100 / 150 gives 24. The
+                    // multiplication happens first so that early files do not round to 0.
+                    progresspercent = (currentprogresscount * 100) / totalfiles;
+                    OnProgressBarUpdate(progresspercent);
                 }
 
                 var dirinfos = new DirectoryInfo(path).EnumerateDirectories();
@@ -146,6 +139,8 @@ namespace MediaLibrary
             int mediaExist = 0;
 
             string extension = Path.GetExtension(path);
+            if (string.IsNullOrEmpty(extension))
+                return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
@@ -265,7 +260,7 @@ namespace MediaLibrary
                 if (directory.Contents.Any(i => i.Path == path))
                     return -1;
 
-                if (searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
+                if (!string.IsNullOrEmpty(System.IO.Path.GetExtension(path)) && searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
                 {
                     bool isFavorite = (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultMyFavouritePath)) ||
                                       (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultRecentPath));
@@ -278,7 +273,7 @@ namespace MediaLibrary
                     file.ContentType = contentType;
                     file.IsContentSupported = supportedMediaPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower()));
                     if (!file.IsContentSupported)
-                        isUnsupportedCount++;
+                        System.Threading.Interlocked.Increment(ref isUnsupportedCount);
                     if (file is Track track && !UpdateTrack(track))
                         return 0;
                     directory.Contents.Add(file);

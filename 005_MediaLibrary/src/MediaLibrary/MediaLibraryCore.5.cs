@@ -125,7 +125,7 @@ namespace MediaLibrary
                             return 0;
                         }
 
-                        string extension = Path.GetExtension(path);
+                        string extension = Path.GetExtension(path).ToLower();
                         // A file with no extension, or whose extension matches no entry in
                         // searchPattern, is skipped.
                         if (string.IsNullOrEmpty(extension) || string.IsNullOrEmpty(searchPattern.FirstOrDefault(i => i.Contains(extension))))
@@ -167,6 +167,7 @@ namespace MediaLibrary
                         {
                             try
                             {
+                                string artist = null, TrackDuration = null;
                                 if (contentType == ContentType.Track)
                                 {
                                     var tfile = TagLib.File.Create(path);
@@ -176,9 +177,9 @@ namespace MediaLibrary
                                     // TimeSpan.Hours only runs from 0 to 23, so whole days are not
                                     // shown.
                                     TrackDuration = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}", duration.Hours, duration.Minutes, duration.Seconds, duration.Milliseconds);
-                                    // TrackDuration and artist are members that are set here and
-                                    // then copied onto the new track. A missing album artist
-                                    // becomes "Unknown Artist".
+                                    // TrackDuration and artist are set here and then copied onto
+                                    // the new track. A missing album artist becomes
+                                    // "Unknown Artist".
                                     artist = tfile.Tag.FirstAlbumArtist;
                                     if (artist == null)
                                     {
@@ -223,6 +224,7 @@ namespace MediaLibrary
                             try
                             {
                                 string fileName = Path.GetFileName(path);
+                                string FileSize = null, VideoDuration = null;
 
                                 if (contentType == ContentType.Image)
                                 {
@@ -236,7 +238,7 @@ namespace MediaLibrary
                                         {
                                             using (FileStream fs = new FileInfo(path).OpenRead())
                                             {
-                                                System.Drawing.Image someSImage = System.Drawing.Image.FromStream(fs);
+                                                using System.Drawing.Image someSImage = System.Drawing.Image.FromStream(fs);
 
                                                 // The scale keeps the aspect ratio and fits the
                                                 // picture inside 3840x2160. For example, 7680x4320
@@ -250,7 +252,7 @@ namespace MediaLibrary
                                                 int someWidth = (int)(someSImage.Width * someSize);
                                                 int someHeight = (int)(someSImage.Height * someSize);
 
-                                                var someDBitmap = new System.Drawing.Bitmap(someWidth, someHeight);
+                                                using var someDBitmap = new System.Drawing.Bitmap(someWidth, someHeight);
                                                 using (var someDGrP = System.Drawing.Graphics.FromImage(someDBitmap))
                                                 {
                                                     someDGrP.DrawImage(someSImage, 0, 0, someWidth, someHeight);
@@ -312,7 +314,7 @@ namespace MediaLibrary
                                     // The shell Duration value is in 100-nanosecond units. For
                                     // example, 1,234,560,000 units is 123,456 ms, which is 123.456
                                     // s and is shown as "00:02:03". A missing or non-positive
-                                    // value leaves VideoDuration as it was.
+                                    // value leaves VideoDuration empty.
                                     double.TryParse(shellFile.Properties.System.Media.Duration.Value.ToString(), out var dur);
                                     if (dur > 0)
                                     {
@@ -351,7 +353,7 @@ namespace MediaLibrary
                             if (string.IsNullOrEmpty(supportedMediaPattern.FirstOrDefault(i => i.Contains(extension))))
                             {
                                 media.IsContentSupported = false;
-                                isUnsupportedCount++;
+                                System.Threading.Interlocked.Increment(ref isUnsupportedCount);
                             }
 
                             // New content always starts as not played and not sent.
@@ -384,7 +386,7 @@ namespace MediaLibrary
 
             var mediaFolder = new MediaFolder(directoryName)
             {
-                Name = Path.GetFileNameWithoutExtension(directoryName),
+                Name = Path.GetFileName(directoryName),
                 ContentType = contentType
             };
             // The new folder reports deletions through OnFolderModified.
@@ -482,7 +484,7 @@ namespace MediaLibrary
                     // Remove all folder which match selected critrea.
                     lock (images)
                     {
-                        var pathToRemove = images.Where(dir => dir.Path == path);
+                        var pathToRemove = images.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             images.Remove(folder);
@@ -491,7 +493,7 @@ namespace MediaLibrary
 
                     lock (tracks)
                     {
-                        var pathToRemove = tracks.Where(dir => dir.Path == path);
+                        var pathToRemove = tracks.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             tracks.Remove(folder);
@@ -500,7 +502,7 @@ namespace MediaLibrary
 
                     lock (videos)
                     {
-                        var pathToRemove = videos.Where(dir => dir.Path == path);
+                        var pathToRemove = videos.Where(dir => dir.Path == path).ToList();
                         foreach (var folder in pathToRemove)
                         {
                             videos.Remove(folder);

@@ -39,16 +39,14 @@ namespace MediaLibrary.Multisharing.MultiScreen.HttpHandler
                 throw new UnauthorizedAccessException("Requested icon is outside the data folder.");
             }
             MemoryStream ms = new MemoryStream();
-            System.IO.Stream strm = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-
+            using (System.IO.Stream strm = new System.IO.FileStream(Path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
             using (var image = System.Drawing.Image.FromStream(strm))
             {
                 
                 // Every image is re-encoded as PNG, whatever its source format.
                 image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
             }
-            bool isPng = val.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
-            var responseControl = new HTTP.HttpResponse(request, HttpCode.Ok, (isPng)? "image/png" : "image/jpeg", ms, "");
+            var responseControl = new HTTP.HttpResponse(request, HttpCode.Ok, "image/png", ms, "");
 
             return responseControl;
         }

@@ -191,6 +191,9 @@ namespace Tests
                 page.GoBack.Execute(null);
                 page.GoBack.Execute(null);
                 Assert.IsType<ImageByDateGrouping>(page.CurrentGrouping);
+                page.OpenCommand.Execute(holiday);
+                Assert.IsType<ImageByFolderDetailedGrouping>(page.CurrentGrouping);
+                page.GoBack.Execute(null);
 
                 page.OpenCommand.Execute(new Content[] { Assert.Single(await library.GetTracksByGroupAsync(GroupType.Folder)) });
                 var musicFolder = Assert.IsType<MusicByFolderDetailedGrouping>(page.CurrentGrouping);

@@ -63,9 +63,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         protected override void OnOpen(object obj)
         {
-            // The cast expects an array of Content; its first element is the item opened. An empty
-            // array throws here.
-            var objs = (Content[])obj;
+            // The item opened is a single Content or the first element of an array of Content. An
+            // empty array throws here.
+            var objs = obj as Content[] ?? new[] { (Content)obj };
             obj = objs[0];
 
             if (objs[0].ContentType == ContentType.Image)

@@ -220,6 +220,29 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public async Task PushToQueueSendsAPickedTrackAsItIsAndAnEmptySelectionSendsNothing()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var song = library.Media.Single(i => i.ContentType == ContentType.Music);
+                var tv = new TvQueue();
+                NewMediaPage(library, tv).PushToQueueCommand.Execute(song);
+                Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
+                Assert.Same(song, Assert.Single(tv.Pushed.Task.Result));
+
+                tv = new TvQueue();
+                var page = NewMediaPage(library, tv);
+                page.IsSelectionMode = true;
+                page.PushToQueueCommand.Execute(new object[0]);
+                Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
+                Assert.Empty(tv.Pushed.Task.Result);
+                Assert.False(page.IsSelectionMode);
+            }
+        }
+
         private static byte[] Get(string serverUrl, string path, out string head)
         {
             var uri = new Uri(serverUrl);

@@ -169,9 +169,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         if (parameters != null)
                         {
                             var contents = parameters.Cast<Content>().ToArray();
-                            var artist = contents[0] as SmartView2.Core.DataModels.Artist;
-                            var genre = contents[0] as SmartView2.Core.DataModels.Genre;
-                            var album = contents[0] as SmartView2.Core.DataModels.Album;
+                            var artist = contents.FirstOrDefault() as SmartView2.Core.DataModels.Artist;
+                            var genre = contents.FirstOrDefault() as SmartView2.Core.DataModels.Genre;
+                            var album = contents.FirstOrDefault() as SmartView2.Core.DataModels.Album;
                             if (artist != null)
                             {
                                 query = await mediaLibrary.GetTracksByArtistId(artist.ID);
@@ -191,11 +191,11 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         // Outside selection mode the argument is read as a MediaFolder. Its
                         // ContentType picks the image, track or video lookup.
                         var folder = obj as MediaFolder;
-                        if (folder.ContentType == ContentType.Photo)
+                        if (folder?.ContentType == ContentType.Photo)
                         {
                             query = await mediaLibrary.GetImagesByGroupAsync(GroupType.Default, folder.ID);
                         }
-                        else if (folder.ContentType == ContentType.Audio)
+                        else if (folder?.ContentType == ContentType.Audio)
                         {
                             // These casts test the original argument, not the folder. An artist,
                             // genre or album takes priority over a plain folder lookup.
@@ -219,7 +219,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                                 query = await mediaLibrary.GetTracksByGroupAsync(GroupType.Default, folder.ID);
                             }
                         }
-                        else if (folder.ContentType == ContentType.Video)
+                        else if (folder?.ContentType == ContentType.Video)
                         {
                             query = await mediaLibrary.GetVideosByGroupAsync(GroupType.Default, folder.ID);
                         }

@@ -203,6 +203,24 @@ namespace Tests
         }
 
         [Fact]
+        public async Task AVideoAddedWhileAVideoPlaysJoinsItsListOfVideos()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var video = library.Videos.Single();
+                var player = new VideoPlayerViewModel(new[] { video }, video, library, new MultiScreenViewModel(new TvQueue()));
+
+                string surf = Path.Combine(folder, "Clips", "surf.mp4");
+                File.WriteAllBytes(surf, new byte[64]);
+                await library.AddMediaAsync(new[] { surf });
+                await player.AddedFileAsync();
+                Assert.Equal(new[] { "surf.mp4", "waves.mp4" }, player.Content.Select(i => i.Name));
+            }
+        }
+
+        [Fact]
         public async Task PushToQueueSendsTheTracksOfThePickedAlbumToTheTv()
         {
             string folder = MakeMediaFolder();

@@ -104,9 +104,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
         /// </summary>
         public async Task AddedFileAsync()
         {
-            // Content is replaced with the whole library track list sorted by name, not with the
-            // list passed to the constructor.
-            this.Content = this.mediaLibrary.Tracks.OrderBy(i => i.Name);
+            // Content is replaced with the whole library list of the selected file's type (videos
+            // for a video, else tracks) sorted by name, not with the list passed to the constructor.
+            this.Content = (this.SelectedFile.ContentType == ContentType.Video ? this.mediaLibrary.Videos : this.mediaLibrary.Tracks).OrderBy(i => i.Name);
 
             this.OnPropertyChanged(this, nameof(this.Content));
             this.OnPropertyChanged(this, nameof(this.IsQueueReady));

@@ -221,6 +221,25 @@ namespace Tests
         }
 
         [Fact]
+        public async Task InShuffleRepeatOnePlaysTheLastShuffledTrackAgain()
+        {
+            using (var library = await NewLibrary(Settings()))
+            {
+                var tracks = Enumerable.Range(0, 4).Select(i => new Track("t" + i) { ContentType = ContentType.Music }).ToArray();
+                var player = new MusicPlayerViewModel(tracks, tracks[0], library, new MultiScreenViewModel(new TvQueue()));
+                player.IsRandom = true;
+                player.IsRepeat = false;
+                player.RandomFile.Execute(null);
+                var last = tracks.Single(i => i.Priority == tracks.Length - 1);
+                player.SelectedFile = last;
+
+                player.MediaFileEnded.Execute(null);
+                Assert.Same(last, player.SelectedFile);
+                Assert.Equal(tracks.Length - 1, last.Priority);
+            }
+        }
+
+        [Fact]
         public async Task PushToQueueSendsTheTracksOfThePickedAlbumToTheTv()
         {
             string folder = MakeMediaFolder();

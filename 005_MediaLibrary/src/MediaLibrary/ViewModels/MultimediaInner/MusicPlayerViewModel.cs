@@ -243,8 +243,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 return;
             }
 
-            // In shuffle mode, tracks are played in Priority order. After the highest priority
-            // (Count-1), the list is shuffled again and playback restarts at priority 0.
+            // In shuffle mode, tracks are played in Priority order, or the current one again with
+            // repeat-one. After the highest priority (Count-1), the list is shuffled again and
+            // playback restarts at priority 0.
             if (IsRandom)
             {
                 var files = Content.ToList();
@@ -252,7 +253,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 // This cast assumes that every item in shuffle mode is a Track.
                 var priority = ((Track)SelectedFile).Priority;
 
-                if (priority < files.Count - 1)
+                if (priority < files.Count - 1 || (IsRepeat.HasValue && !IsRepeat.Value))
                 {
                     // Repeat-one: the current track is assigned again and playback is restarted
                     // instead of advancing.

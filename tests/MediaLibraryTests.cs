@@ -63,7 +63,8 @@ namespace Tests
             public ObservableCollection<TostMessage> NotificationsCollection => throw new NotSupportedException();
             public IDispatcher Dispatcher => throw new NotSupportedException();
             public bool IsDesignMode => throw new NotSupportedException();
-            public void ShowMessage(string message) => throw new NotSupportedException();
+            public ObservableCollection<string> Messages { get; } = new ObservableCollection<string>();
+            public void ShowMessage(string message) => Messages.Add(message);
             public Task Navigate(PageViewModel viewModel, bool ignoreBackStack = false, bool fromTvVideo = false, NavigationAwareViewModel.TypeViewModel typevm = NavigationAwareViewModel.TypeViewModel.none) => throw new NotSupportedException();
             public Task Push(PageViewModel vm) => throw new NotSupportedException();
             public Task GoBack() => throw new NotSupportedException();
@@ -124,6 +125,20 @@ namespace Tests
                 Assert.Equal(2, exist);
                 Assert.True(library.MediaItemExist);
                 Assert.Equal(3, library.Media.Count);
+            }
+        }
+
+        [Fact]
+        public void DroppingFilesOnALibraryNotYetInitializedClosesTheLoadingPopupAndShowsAnError()
+        {
+            var controller = new PageController();
+            using (var library = new MediaLibraryCore(Settings()))
+            {
+                var page = new MediaViewModel(library, new TvQueue(), controller, new MultiScreenViewModel(new TvQueue()));
+
+                page.AddFileByDragCommand.Execute(new[] { MakeMediaFolder() });
+                Assert.Empty(controller.PopupsCollection);
+                Assert.Equal(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR, Assert.Single(controller.Messages));
             }
         }
 

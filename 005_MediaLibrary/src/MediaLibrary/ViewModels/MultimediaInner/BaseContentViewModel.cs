@@ -244,8 +244,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         private async void OnAddFileByDrag(object obj)
         {
-            // Any exception from adding content is swallowed. In that case the loading popup is
-            // not closed by this method.
+            // An exception from adding content closes the loading popup and shows an error.
             try
             {
                 var paths = obj as string[];
@@ -291,6 +290,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 
@@ -426,6 +427,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 
@@ -481,6 +484,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 

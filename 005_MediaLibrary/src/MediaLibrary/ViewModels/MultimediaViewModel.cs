@@ -203,14 +203,14 @@ namespace MediaLibrary.ViewModels
         /// <returns>The create async.</returns>
         public async override Task OnCreateAsync()
         {
+            // The popup must exist before any multiscreen handler is attached below, because
+            // several handlers show it.
+            this.messagePopup = this.Controller.CreatePopup(new MessagePopupViewModel(),false);
+
             // InnerViewModels being null marks the first creation. Later calls only refresh the
             // current view instead of building new inner views.
             if (this.InnerViewModels == null)
             {
-                // The popup must exist before any multiscreen handler is attached below, because
-                // several handlers show it.
-                this.messagePopup = this.Controller.CreatePopup(new MessagePopupViewModel(),false);
-
                 this.InnerViewModels = new BaseInnerViewModel[]
                 {
                     new MediaViewModel(this.mediaLibrary, this.multiscreen,this.Controller,this.MultiScreenViewModel),
@@ -261,9 +261,7 @@ namespace MediaLibrary.ViewModels
         {
             await base.OnDestroyAsync();
 
-            // The popup is created only on the first OnCreateAsync. Disposing it here means a
-            // later OnCreateAsync on the same instance would reuse a disposed popup, because
-            // InnerViewModels is no longer null.
+            // A later OnCreateAsync on the same instance creates the popup again.
             this.messagePopup.Dispose();
 
             // Every handler added in OnCreateAsync must be removed here. Otherwise the services

@@ -163,11 +163,10 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         protected async override Task OnRemoveContent(params Content[] contents)
         {
-            // This call is not awaited, so it may still be running when the base removal starts.
             if (privatePlayer != null)
-                privatePlayer.RemoveFileAsync();
+                await privatePlayer.RemoveFileAsync();
 
-            await base.OnRemoveContent(new Content[0]);
+            await base.OnRemoveContent(contents);
         }
     }
 }

@@ -272,11 +272,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
                     TimeSpan span = DateTime.Now - oldDate;
 
-                    // Keeps the loading popup up for about a second. Only the millisecond parts of
-                    // the start time and of the elapsed span count, not whole seconds. Example:
-                    // start at ...:05.300 with 200 ms elapsed gives 1000 - (300 - 200) = 900 ms of
-                    // sleep.
-                    int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                    // Keeps the loading popup up for about a second from the start. Example: 200 ms
+                    // elapsed gives 1000 - 200 = 800 ms of sleep.
+                    int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                     if (timeToSleep > 0)
                     {
@@ -413,9 +411,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
                         TimeSpan span = DateTime.Now - oldDate;
 
-                        // Same timing as the drag path: 1000 - (start millisecond - elapsed
-                        // milliseconds). A non-positive result skips the sleep.
-                        int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                        // Same timing as the drag path: 1000 - elapsed milliseconds. A
+                        // non-positive result skips the sleep.
+                        int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                         if (timeToSleep > 0)
                         {
@@ -469,9 +467,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         }
                         TimeSpan span = DateTime.Now - oldDate;
 
-                        // Same timing as the drag path: 1000 - (start millisecond - elapsed
-                        // milliseconds). A non-positive result skips the sleep.
-                        int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                        // Same timing as the drag path: 1000 - elapsed milliseconds. A
+                        // non-positive result skips the sleep.
+                        int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                         if (timeToSleep > 0)
                         {

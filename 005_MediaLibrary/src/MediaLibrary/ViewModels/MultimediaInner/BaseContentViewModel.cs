@@ -390,7 +390,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     // subclass's media type.
                     dialog.Multiselect = true;
                     dialog.Title = "Select files to add";
-                    dialog.InitialDirectory = Environment.SpecialFolder.MyComputer.ToString();
+                    dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
                     dialog.Filter = ContentFilter;
 
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)

@@ -64,15 +64,27 @@ namespace MediaLibrary.Behaviors
 
         /// <summary>
         /// Unhooks the events and stops polling but keeps the Timer, so a state change after
-        /// unloading still finds a timer to start or stop.
+        /// unloading still finds a timer to start or stop. Loading again hooks them back.
         /// </summary>
         private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
             AssociatedObject.MediaOpened -= AssociatedObject_MediaOpened;
             AssociatedObject.MediaEnded -= AssociatedObject_MediaEnded;
             AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            AssociatedObject.Loaded += AssociatedObject_Loaded;
 
             Timer.Stop();
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
+        {
+            AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            AssociatedObject.MediaOpened += AssociatedObject_MediaOpened;
+            AssociatedObject.MediaEnded += AssociatedObject_MediaEnded;
+            AssociatedObject.Unloaded += AssociatedObject_Unloaded;
+
+            if (MediaElementState == MediaElementState.Play)
+                Timer.Start();
         }
 
         protected override void OnDetaching()
@@ -82,6 +94,7 @@ namespace MediaLibrary.Behaviors
             AssociatedObject.MediaOpened -= AssociatedObject_MediaOpened;
             AssociatedObject.MediaEnded -= AssociatedObject_MediaEnded;
             AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            AssociatedObject.Loaded -= AssociatedObject_Loaded;
 
             Timer.Stop();
             Timer = null;

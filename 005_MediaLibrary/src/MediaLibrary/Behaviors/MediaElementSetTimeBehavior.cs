@@ -141,11 +141,11 @@ namespace MediaLibrary.Behaviors
                 switch (newValue)
                 {
                     case MediaElementState.Play:
-                        behavoir.Timer.Start();
+                        behavoir.Timer?.Start();
                         break;
 
                     default:
-                        behavoir.Timer.Stop();
+                        behavoir.Timer?.Stop();
                         break;
                 }
             }

@@ -65,6 +65,11 @@ namespace MediaLibrary.Behaviors
             AssociatedObject.MediaEnded += AssociatedObject_MediaEnded;
         }
 
+        protected override void OnDetaching()
+        {
+            AssociatedObject.MediaEnded -= AssociatedObject_MediaEnded;
+        }
+
         private void AssociatedObject_MediaEnded(object sender, RoutedEventArgs e)
         {
             // Other content types, including Unknown, do nothing at the end. Each command gets a

@@ -63,7 +63,8 @@ namespace Tests
             public ObservableCollection<TostMessage> NotificationsCollection => throw new NotSupportedException();
             public IDispatcher Dispatcher => throw new NotSupportedException();
             public bool IsDesignMode => throw new NotSupportedException();
-            public void ShowMessage(string message) => throw new NotSupportedException();
+            public ObservableCollection<string> Messages { get; } = new ObservableCollection<string>();
+            public void ShowMessage(string message) => Messages.Add(message);
             public Task Navigate(PageViewModel viewModel, bool ignoreBackStack = false, bool fromTvVideo = false, NavigationAwareViewModel.TypeViewModel typevm = NavigationAwareViewModel.TypeViewModel.none) => throw new NotSupportedException();
             public Task Push(PageViewModel vm) => throw new NotSupportedException();
             public Task GoBack() => throw new NotSupportedException();
@@ -147,6 +148,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DroppingFilesOnALibraryNotYetInitializedClosesTheLoadingPopupAndShowsAnError()
+        {
+            var controller = new PageController();
+            using (var library = new MediaLibraryCore(Settings()))
+            {
+                var page = new MediaViewModel(library, new TvQueue(), controller, new MultiScreenViewModel(new TvQueue()));
+
+                page.AddFileByDragCommand.Execute(new[] { MakeMediaFolder() });
+                Assert.Empty(controller.PopupsCollection);
+                Assert.Equal(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR, Assert.Single(controller.Messages));
+            }
+        }
+
+        [Fact]
         public async Task RemovalsTakeOutWhatTheyNameAndADeletedFileLeavesTheLibrary()
         {
             string folder = MakeMediaFolder();
@@ -210,11 +225,51 @@ namespace Tests
                 page.GoBack.Execute(null);
                 page.GoBack.Execute(null);
                 Assert.IsType<ImageByDateGrouping>(page.CurrentGrouping);
+                page.OpenCommand.Execute(holiday);
+                Assert.IsType<ImageByFolderDetailedGrouping>(page.CurrentGrouping);
+                page.GoBack.Execute(null);
 
                 page.OpenCommand.Execute(new Content[] { Assert.Single(await library.GetTracksByGroupAsync(GroupType.Folder)) });
                 var musicFolder = Assert.IsType<MusicByFolderDetailedGrouping>(page.CurrentGrouping);
                 await musicFolder.UpdateContentAsync();
                 Assert.Equal("song.mp3", Assert.Single(musicFolder.Content).Name);
+            }
+        }
+
+        [Fact]
+        public async Task AVideoAddedWhileAVideoPlaysJoinsItsListOfVideos()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var video = library.Videos.Single();
+                var player = new VideoPlayerViewModel(new[] { video }, video, library, new MultiScreenViewModel(new TvQueue()));
+
+                string surf = Path.Combine(folder, "Clips", "surf.mp4");
+                File.WriteAllBytes(surf, new byte[64]);
+                await library.AddMediaAsync(new[] { surf });
+                await player.AddedFileAsync();
+                Assert.Equal(new[] { "surf.mp4", "waves.mp4" }, player.Content.Select(i => i.Name));
+            }
+        }
+
+        [Fact]
+        public async Task InShuffleRepeatOnePlaysTheLastShuffledTrackAgain()
+        {
+            using (var library = await NewLibrary(Settings()))
+            {
+                var tracks = Enumerable.Range(0, 4).Select(i => new Track("t" + i) { ContentType = ContentType.Music }).ToArray();
+                var player = new MusicPlayerViewModel(tracks, tracks[0], library, new MultiScreenViewModel(new TvQueue()));
+                player.IsRandom = true;
+                player.IsRepeat = false;
+                player.RandomFile.Execute(null);
+                var last = tracks.Single(i => i.Priority == tracks.Length - 1);
+                player.SelectedFile = last;
+
+                player.MediaFileEnded.Execute(null);
+                Assert.Same(last, player.SelectedFile);
+                Assert.Equal(tracks.Length - 1, last.Priority);
             }
         }
 
@@ -233,6 +288,29 @@ namespace Tests
                 page.PushToQueueCommand.Execute(new object[] { album });
                 Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
                 Assert.Equal("song.mp3", Assert.Single(tv.Pushed.Task.Result).Name);
+            }
+        }
+
+        [Fact]
+        public async Task PushToQueueSendsAPickedTrackAsItIsAndAnEmptySelectionSendsNothing()
+        {
+            string folder = MakeMediaFolder();
+            using (var library = await NewLibrary(Settings()))
+            {
+                await library.AddMediaAsync(new[] { folder });
+                var song = library.Media.Single(i => i.ContentType == ContentType.Music);
+                var tv = new TvQueue();
+                NewMediaPage(library, tv).PushToQueueCommand.Execute(song);
+                Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
+                Assert.Same(song, Assert.Single(tv.Pushed.Task.Result));
+
+                tv = new TvQueue();
+                var page = NewMediaPage(library, tv);
+                page.IsSelectionMode = true;
+                page.PushToQueueCommand.Execute(new object[0]);
+                Assert.Same(tv.Pushed.Task, await Task.WhenAny(tv.Pushed.Task, Task.Delay(5000)));
+                Assert.Empty(tv.Pushed.Task.Result);
+                Assert.False(page.IsSelectionMode);
             }
         }
 

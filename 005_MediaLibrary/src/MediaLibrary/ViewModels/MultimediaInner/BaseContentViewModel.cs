@@ -169,9 +169,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         if (parameters != null)
                         {
                             var contents = parameters.Cast<Content>().ToArray();
-                            var artist = contents[0] as SmartView2.Core.DataModels.Artist;
-                            var genre = contents[0] as SmartView2.Core.DataModels.Genre;
-                            var album = contents[0] as SmartView2.Core.DataModels.Album;
+                            var artist = contents.FirstOrDefault() as SmartView2.Core.DataModels.Artist;
+                            var genre = contents.FirstOrDefault() as SmartView2.Core.DataModels.Genre;
+                            var album = contents.FirstOrDefault() as SmartView2.Core.DataModels.Album;
                             if (artist != null)
                             {
                                 query = await mediaLibrary.GetTracksByArtistId(artist.ID);
@@ -191,11 +191,11 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         // Outside selection mode the argument is read as a MediaFolder. Its
                         // ContentType picks the image, track or video lookup.
                         var folder = obj as MediaFolder;
-                        if (folder.ContentType == ContentType.Photo)
+                        if (folder?.ContentType == ContentType.Photo)
                         {
                             query = await mediaLibrary.GetImagesByGroupAsync(GroupType.Default, folder.ID);
                         }
-                        else if (folder.ContentType == ContentType.Audio)
+                        else if (folder?.ContentType == ContentType.Audio)
                         {
                             // These casts test the original argument, not the folder. An artist,
                             // genre or album takes priority over a plain folder lookup.
@@ -219,7 +219,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                                 query = await mediaLibrary.GetTracksByGroupAsync(GroupType.Default, folder.ID);
                             }
                         }
-                        else if (folder.ContentType == ContentType.Video)
+                        else if (folder?.ContentType == ContentType.Video)
                         {
                             query = await mediaLibrary.GetVideosByGroupAsync(GroupType.Default, folder.ID);
                         }
@@ -244,8 +244,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         private async void OnAddFileByDrag(object obj)
         {
-            // Any exception from adding content is swallowed. In that case the loading popup is
-            // not closed by this method.
+            // An exception from adding content closes the loading popup and shows an error.
             try
             {
                 var paths = obj as string[];
@@ -273,11 +272,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
                     TimeSpan span = DateTime.Now - oldDate;
 
-                    // Keeps the loading popup up for about a second. Only the millisecond parts of
-                    // the start time and of the elapsed span count, not whole seconds. Example:
-                    // start at ...:05.300 with 200 ms elapsed gives 1000 - (300 - 200) = 900 ms of
-                    // sleep.
-                    int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                    // Keeps the loading popup up for about a second from the start. Example: 200 ms
+                    // elapsed gives 1000 - 200 = 800 ms of sleep.
+                    int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                     if (timeToSleep > 0)
                     {
@@ -291,6 +288,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 
@@ -391,7 +390,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     // subclass's media type.
                     dialog.Multiselect = true;
                     dialog.Title = "Select files to add";
-                    dialog.InitialDirectory = Environment.SpecialFolder.MyComputer.ToString();
+                    dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyComputer);
                     dialog.Filter = ContentFilter;
 
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -412,9 +411,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
                         TimeSpan span = DateTime.Now - oldDate;
 
-                        // Same timing as the drag path: 1000 - (start millisecond - elapsed
-                        // milliseconds). A non-positive result skips the sleep.
-                        int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                        // Same timing as the drag path: 1000 - elapsed milliseconds. A
+                        // non-positive result skips the sleep.
+                        int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                         if (timeToSleep > 0)
                         {
@@ -426,6 +425,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 
@@ -466,9 +467,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                         }
                         TimeSpan span = DateTime.Now - oldDate;
 
-                        // Same timing as the drag path: 1000 - (start millisecond - elapsed
-                        // milliseconds). A non-positive result skips the sleep.
-                        int timeToSleep = (int)(onesecond - (oldDate.Millisecond - span.Milliseconds));
+                        // Same timing as the drag path: 1000 - elapsed milliseconds. A
+                        // non-positive result skips the sleep.
+                        int timeToSleep = (int)(onesecond - span.TotalMilliseconds);
 
                         if (timeToSleep > 0)
                         {
@@ -481,6 +482,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             catch (Exception)
             {
+                loadingPopup.Close();
+                controller.ShowMessage(LocalizationSource.Properties.ResourcesModel.Instanse.COM_SID_ERROR_KR_ERROR);
             }
         }
 

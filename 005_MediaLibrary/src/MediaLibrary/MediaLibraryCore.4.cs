@@ -187,6 +187,8 @@ namespace MediaLibrary
         public async Task<int> TryAddMedia(string path)
         {
             string extension = Path.GetExtension(path);
+            if (string.IsNullOrEmpty(extension))
+                return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
@@ -260,7 +262,7 @@ namespace MediaLibrary
                 if (directory.Contents.Any(i => i.Path == path))
                     return -1;
 
-                if (!string.IsNullOrEmpty(System.IO.Path.GetExtension(path)) && searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
+                if (searchPattern.Any(i => i.Contains(System.IO.Path.GetExtension(path).ToLower())))
                 {
                     bool isFavorite = (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultMyFavouritePath)) ||
                                       (System.IO.Path.GetFileNameWithoutExtension(path).Equals(DefaultRecentPath));

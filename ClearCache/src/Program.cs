@@ -13,12 +13,11 @@ namespace ClearCache
             var fileInfos = diPath.GetFiles("*.dat");
             for (int i = 0; i < fileInfos.Length; i++)
             {
-                var di = fileInfos[i];
                 try
                 {
-                    di.Delete();
+                    fileInfos[i].Delete();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             }
@@ -26,14 +25,13 @@ namespace ClearCache
             var directoryInfos = diPath.GetDirectories();
             for (int i = 0; i < directoryInfos.Length; i++)
             {
-                var di = directoryInfos[i];
                 try
                 {
                     // Recursion descends every subfolder; a failure inside one subtree is
                     // swallowed here so the remaining siblings are still processed.
-                    DeleteAllFiles(di);
+                    DeleteAllFiles(directoryInfos[i]);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             }

@@ -22,17 +22,14 @@ namespace IvyCoreBridge
         {
             // A plain numeric cast, so each ConnectionEventType value must equal its NATIVEEVENTS
             // counterpart.
-            ConnectionEventType evt_delegated = (ConnectionEventType)e;
-            raise_ConnectionEvent(this, new ConnectionEventArgs(evt_delegated));
+            raise_ConnectionEvent(this, new ConnectionEventArgs((ConnectionEventType)e));
         }
 
         private unsafe delegate void DiscoveryEventDelegate(global::TVInfo* tv);
         private DiscoveryEventDelegate nativeCallback_added;
         unsafe void addedEventHandler(global::TVInfo* tv)
         {
-            TVInfo _tv = new TVInfo();
-            IntPtr ptr = new IntPtr(tv); 
-            _tv =  (TVInfo)Marshal.PtrToStructure(ptr, typeof(TVInfo));
+            TVInfo _tv = (TVInfo)Marshal.PtrToStructure(new IntPtr(tv), typeof(TVInfo));
 
             // These fields are read at fixed byte offsets into the native structure, replacing
             // what PtrToStructure produced for them: Port at 640, Type at 644, TTX at 648, MHP at
@@ -52,9 +49,7 @@ namespace IvyCoreBridge
         private DiscoveryEventDelegate nativeCallback_deleted;
         unsafe void deletedEventHandler(global::TVInfo* tv)
         {
-            TVInfo _tv = new TVInfo();
-            IntPtr ptr = new IntPtr(tv);
-            _tv = (TVInfo)Marshal.PtrToStructure(ptr, typeof(TVInfo));
+            TVInfo _tv = (TVInfo)Marshal.PtrToStructure(new IntPtr(tv), typeof(TVInfo));
 
             // Same offsets as in addedEventHandler; change both together.
             _tv.DeviceType = *(Int32*)(((byte*)tv + 660));
@@ -92,8 +87,7 @@ namespace IvyCoreBridge
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsInitialized()
         {
-            bool result = Module1.hl(this.m_impl);
-            return result;
+            return Module1.hl(this.m_impl);
         }
 
         public event DiscoveryEventHandler TVAddedEvent;

@@ -67,8 +67,7 @@ namespace IvyCoreBridge
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsMoved()
         {
-            bool btReturnValue = Module1.lz(m_impl);
-            return btReturnValue;
+            return Module1.lz(m_impl);
         }
 
         public unsafe void SetSensitivity(int moveCount, float x, float y)

@@ -27,7 +27,7 @@ internal static unsafe class Module1
             {
                 if (appCore == null)
                     return;
-                hu(appCore);
+                DeInitialize(appCore);
                 Marshal.FreeHGlobal((IntPtr)appCore->TouchPad);
                 Marshal.FreeHGlobal((IntPtr)appCore);
                 Marshal.FreeHGlobal((IntPtr)communicator);
@@ -39,7 +39,7 @@ internal static unsafe class Module1
 
     public static void Initialize(IAppCoreUnmanaged* core, IntPtr connection, IntPtr added, IntPtr deleted, IntPtr keyboard)
     {
-        hu(core);
+        DeInitialize(core);
         core->Connection = connection;
         core->Added = added;
         core->Deleted = deleted;
@@ -52,23 +52,23 @@ internal static unsafe class Module1
         return core->TouchPad;
     }
 
-    public static bool hl(IAppCoreUnmanaged* core)
+    public static bool IsInitialized(IAppCoreUnmanaged* core)
     {
         return core->Initialized != 0;
     }
 
-    public static void hn(IAppCoreUnmanaged* core)
+    public static void StartDeviceDiscovery(IAppCoreUnmanaged* core)
     {
         core->Discovering = core->Initialized;
-        hp(core);
+        RefreshUPnP(core);
     }
 
-    public static void ho(IAppCoreUnmanaged* core)
+    public static void StopDeviceDiscovery(IAppCoreUnmanaged* core)
     {
         core->Discovering = 0;
     }
 
-    public static void hp(IAppCoreUnmanaged* core)
+    public static void RefreshUPnP(IAppCoreUnmanaged* core)
     {
         if (core->Discovering == 0)
             return;
@@ -120,18 +120,18 @@ internal static unsafe class Module1
         return -1;
     }
 
-    public static void hs(IAppCoreUnmanaged* core)
+    public static void Disconnect(IAppCoreUnmanaged* core)
     {
         if (core->Initialized != 0)
             ((delegate* unmanaged[Stdcall]<NATIVEEVENTS, void>)core->Connection)(NATIVEEVENTS.DISCONNECT);
     }
 
-    public static void ht(IAppCoreUnmanaged* core, REMOCONCODE key, REMOCON_TYPE type)
+    public static void SendRemoteKey(IAppCoreUnmanaged* core, REMOCONCODE key, REMOCON_TYPE type)
     {
         StandInTV.Received.Add("key " + (int)key + " " + type);
     }
 
-    public static void hu(IAppCoreUnmanaged* core)
+    public static void DeInitialize(IAppCoreUnmanaged* core)
     {
         Marshal.FreeHGlobal((IntPtr)core->TVs);
         IRemoteTouchPad* touchPad = core->TouchPad;
@@ -139,12 +139,12 @@ internal static unsafe class Module1
         core->TouchPad = touchPad;
     }
 
-    public static void hv(IAppCoreUnmanaged* core, sbyte c)
+    public static void SendChar(IAppCoreUnmanaged* core, sbyte c)
     {
         StandInTV.Received.Add("char " + c);
     }
 
-    public static void hx(IAppCoreUnmanaged* core)
+    public static void SendKeyInputEnd(IAppCoreUnmanaged* core)
     {
         StandInTV.Received.Add("input end");
     }
@@ -201,33 +201,33 @@ internal static unsafe class Module1
         *(Text*)s = default(Text);
     }
 
-    public static void ly(IRemoteTouchPad* touchPad, int tapCount)
+    public static void TouchUp(IRemoteTouchPad* touchPad, int tapCount)
     {
         StandInTV.Received.Add("tap " + tapCount);
         touchPad->Moved = 0;
     }
 
-    public static bool lz(IRemoteTouchPad* touchPad)
+    public static bool IsMoved(IRemoteTouchPad* touchPad)
     {
         return touchPad->Moved != 0;
     }
 
-    public static void ma(IRemoteTouchPad* touchPad, int moveCount, float x, float y)
+    public static void SetSensitivity(IRemoteTouchPad* touchPad, int moveCount, float x, float y)
     {
         StandInTV.Received.Add("sensitivity " + moveCount + " " + x + " " + y);
     }
 
-    public static void mb(IRemoteTouchPad* touchPad)
+    public static void SetNavigationOnly(IRemoteTouchPad* touchPad)
     {
         StandInTV.Received.Add("navigation only");
     }
 
-    public static void mc(IRemoteTouchPad* touchPad)
+    public static void SetChVolOnly(IRemoteTouchPad* touchPad)
     {
         StandInTV.Received.Add("channel and volume only");
     }
 
-    public static IRemoteCommunicator* md()
+    public static IRemoteCommunicator* GetRemoteCommunicator()
     {
         GetAppCore();
         return communicator;

@@ -87,7 +87,7 @@ namespace IvyCoreBridge
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsInitialized()
         {
-            return Module1.hl(this.m_impl);
+            return Module1.IsInitialized(this.m_impl);
         }
 
         public event DiscoveryEventHandler TVAddedEvent;
@@ -159,21 +159,21 @@ namespace IvyCoreBridge
         {
             unsafe
             {
-                Module1.hn(this.m_impl);
+                Module1.StartDeviceDiscovery(this.m_impl);
             }
         }
         public void StopDeviceDiscovery()
         {
             unsafe
             {
-                Module1.ho(this.m_impl);
+                Module1.StopDeviceDiscovery(this.m_impl);
             }
         }
         public void RefreshUPnP()
         {
             unsafe
             {
-                Module1.hp(this.m_impl);
+                Module1.RefreshUPnP(this.m_impl);
             }
         }
 
@@ -181,7 +181,7 @@ namespace IvyCoreBridge
         {
             unsafe
             {
-                Module1.hs(this.m_impl);
+                Module1.Disconnect(this.m_impl);
             }
         }
         public void SendRemoteKey(RemoteKey key)
@@ -190,7 +190,7 @@ namespace IvyCoreBridge
             {
                 // The cast passes the numeric value through, so RemoteKey values must line up with
                 // REMOCONCODE.
-                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_NORMAL);
+                Module1.SendRemoteKey(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_NORMAL);
             }
         }
         public void SendLongPressedKey(RemoteKey key)
@@ -199,14 +199,14 @@ namespace IvyCoreBridge
             {
                 // Only the press type differs from SendRemoteKey. A long press is ended by
                 // SendReleasedKey with the same key.
-                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPENORMAL_NEXTPUSHLONGPRESS);
+                Module1.SendRemoteKey(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPENORMAL_NEXTPUSHLONGPRESS);
             }
         }
         public void SendReleasedKey(RemoteKey key)
         {
             unsafe
             {
-                Module1.ht(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_RELEASED);
+                Module1.SendRemoteKey(this.m_impl, (REMOCONCODE)key, REMOCON_TYPE.REMOCON_TYPE_RELEASED);
             }
         }
 
@@ -217,21 +217,21 @@ namespace IvyCoreBridge
         {
             unsafe
             {
-                Module1.hv(this.m_impl, c);
+                Module1.SendChar(this.m_impl, c);
             }
         }
         public void SendKeyInputEnd()
         {
             unsafe
             {
-                Module1.hx(this.m_impl);
+                Module1.SendKeyInputEnd(this.m_impl);
             }
         }
         public void DeInitialize()
         {
             unsafe
             {
-                Module1.hu(this.m_impl);
+                Module1.DeInitialize(this.m_impl);
             }
         }
 

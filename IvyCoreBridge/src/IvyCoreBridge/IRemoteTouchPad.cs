@@ -48,7 +48,7 @@ namespace IvyCoreBridge
         {
             // A communicator is fetched again on every click and the field is overwritten each
             // time.
-            rc = Module1.md();
+            rc = Module1.GetRemoteCommunicator();
             Module1.mp(rc);
             Module1.ms(rc);
             // Events are sent in a fixed order of 13, then 11, then 12; the last argument is 0 for
@@ -61,28 +61,28 @@ namespace IvyCoreBridge
 
         public unsafe void TouchUp(int tapCount)
         {
-            Module1.ly(m_impl, tapCount);
+            Module1.TouchUp(m_impl, tapCount);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool IsMoved()
         {
-            return Module1.lz(m_impl);
+            return Module1.IsMoved(m_impl);
         }
 
         public unsafe void SetSensitivity(int moveCount, float x, float y)
         {
-            Module1.ma(m_impl, moveCount, x, y);
+            Module1.SetSensitivity(m_impl, moveCount, x, y);
         }
 
         public unsafe void SetNavigationOnly()
         {
-            Module1.mb(m_impl);
+            Module1.SetNavigationOnly(m_impl);
         }
 
         public unsafe void SetChVolOnly()
         {
-            Module1.mc(m_impl);
+            Module1.SetChVolOnly(m_impl);
         }
     }
 }

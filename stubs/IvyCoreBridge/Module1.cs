@@ -151,11 +151,11 @@ internal static unsafe class Module1
 
     public static void ShowKeyboard(string text)
     {
-        std.v* s = New<std.v>();
+        std.basic_string* s = New<std.basic_string>();
         fixed (byte* p = Encoding.UTF8.GetBytes(text + "\0"))
-            lm(s, (sbyte*)p);
+            assign(s, (sbyte*)p);
         if (appCore != null && appCore->Initialized != 0)
-            ((delegate* unmanaged[Stdcall]<KEYBOARDEVENTS, std.v*, void>)appCore->Keyboard)(KEYBOARDEVENTS.SHOW, s);
+            ((delegate* unmanaged[Stdcall]<KEYBOARDEVENTS, std.basic_string*, void>)appCore->Keyboard)(KEYBOARDEVENTS.SHOW, s);
         ll(s);
         Marshal.FreeHGlobal((IntPtr)s);
     }
@@ -166,17 +166,17 @@ internal static unsafe class Module1
         public uint Length;
     }
 
-    public static sbyte* ln(std.v* s)
+    public static sbyte* c_str(std.basic_string* s)
     {
         return (sbyte*)((Text*)s)->Data;
     }
 
-    public static uint lo(std.v* s)
+    public static uint size(std.basic_string* s)
     {
         return ((Text*)s)->Length;
     }
 
-    public static void lm(std.v* s, sbyte* p)
+    public static void assign(std.basic_string* s, sbyte* p)
     {
         uint length = 0;
         while (p[length] != 0)
@@ -188,14 +188,14 @@ internal static unsafe class Module1
         ((Text*)s)->Length = length;
     }
 
-    public static void nr(std.v* s, std.v* from)
+    public static void nr(std.basic_string* s, std.basic_string* from)
     {
         *(Text*)s = default(Text);
-        if (ln(from) != null)
-            lm(s, ln(from));
+        if (c_str(from) != null)
+            assign(s, c_str(from));
     }
 
-    public static void ll(std.v* s)
+    public static void ll(std.basic_string* s)
     {
         Marshal.FreeHGlobal(((Text*)s)->Data);
         *(Text*)s = default(Text);

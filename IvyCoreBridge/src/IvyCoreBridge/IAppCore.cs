@@ -62,9 +62,9 @@ namespace IvyCoreBridge
             raise_TVDeletedEvent(this, new DiscoveryEventArgs(_tv));
         }
 
-        private unsafe delegate void KeyboardEventDelegate(KEYBOARDEVENTS k, std.v* m);
+        private unsafe delegate void KeyboardEventDelegate(KEYBOARDEVENTS k, std.basic_string* m);
         private KeyboardEventDelegate nativeCallback_keyboard;
-        unsafe void keyboardEventHandler(KEYBOARDEVENTS k, std.v* m)
+        unsafe void keyboardEventHandler(KEYBOARDEVENTS k, std.basic_string* m)
         {
             raise_KeyboardEvent(this, new KeyboardEventArgs((KeyboardEventType)k, Interop.MarshalString(m)));
         }

@@ -12,23 +12,23 @@ namespace std
     [StructLayout(LayoutKind.Sequential, Size = 28)]
     [NativeCppClass]
     [UnsafeValueType]
-    unsafe struct v
+    unsafe struct basic_string
     {
         #region Methods
 
         #region SpecialName Methods
 
         /// <summary>
-        /// Both pointers must refer to live v instances owned by the caller.
+        /// Both pointers must refer to live basic_string instances owned by the caller.
         /// </summary>
         [SpecialName]
-        public static void ni(v* A_0, v* A_1)
+        public static void ni(basic_string* A_0, basic_string* A_1)
         {
             Module1.nr(A_0, A_1);
         }
 
         [SpecialName]
-        public static void nj(v* A_0)
+        public static void nj(basic_string* A_0)
         {
             Module1.ll(A_0);
         }

@@ -72,7 +72,7 @@ namespace UIFoundation.Navigation.Controls
             // compared.
             if (owner.ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
             {
-                IsSelected = (owner.ItemContainerGenerator.IndexFromContainer((DependencyObject)this) == (owner.Items.Count - 1));
+                IsSelected = (owner.ItemContainerGenerator.IndexFromContainer(this) == (owner.Items.Count - 1));
             }
         }
 
@@ -84,7 +84,7 @@ namespace UIFoundation.Navigation.Controls
             // An unmapped container gets -1, so it is never selected while items remain. Example:
             // with 3 items, index 2 is selected. Adding a fourth selects index 3 and clears index
             // 2.
-            IsSelected = (owner.ItemContainerGenerator.IndexFromContainer((DependencyObject)this) == (owner.Items.Count - 1));
+            IsSelected = (owner.ItemContainerGenerator.IndexFromContainer(this) == (owner.Items.Count - 1));
         }
 
         #endregion

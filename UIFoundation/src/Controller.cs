@@ -366,7 +366,7 @@ namespace UIFoundation.Navigation
 
         public void ShowMessage(string message)
         {
-            ((IBaseDispatcher)Dispatcher).Invoke(() =>
+            Dispatcher.Invoke(() =>
             {
                 var msg = new TostMessage(message);
                 NotificationsCollection.Add(msg);

@@ -250,9 +250,9 @@ namespace UIFoundation.Navigation
                     if (vmType == CurrentVM.GetType())
                         return false;
 
-                    int index = backStack.Count(v => v.GetType() == vmType);
+                    int count = backStack.Count(v => v.GetType() == vmType);
 
-                    if (index > 0)
+                    if (count > 0)
                     {
                         NavigationAwareViewModel currentViewModel = CurrentVM;
 

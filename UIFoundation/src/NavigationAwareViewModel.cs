@@ -4,9 +4,6 @@ using System.Windows.Input;
 
 namespace UIFoundation.Navigation
 {
-	using System.Runtime.CompilerServices;
-	using System.Threading.Tasks;
-
 	public abstract class NavigationAwareViewModel : BindableBase
 	{
 		public enum TypeViewModel

@@ -236,7 +236,7 @@ namespace MediaLibrary
                 var directoryName = Path.GetDirectoryName(path);
                 // Folders are matched by exact string equality on the parent path, so the same
                 // folder written with different letter case is treated as a new folder.
-                MediaFolder directory = directories.FirstOrDefault(d => ((Content)d).Path == directoryName);
+                MediaFolder directory = directories.FirstOrDefault(d => d.Path == directoryName);
                 bool isAddNotificationRequired = false;
 
                 if (directory == null)
@@ -256,7 +256,7 @@ namespace MediaLibrary
                 if (System.IO.Directory.Exists(path))
                 {
                     await TryAddFolder(path);
-                    return ((Content)directory).Path == path ? 0 : -1;
+                    return directory.Path == path ? 0 : -1;
                 }
 
                 if (directory.Contents.Any(i => i.Path == path))
@@ -287,8 +287,8 @@ namespace MediaLibrary
                     isAddNotificationRequired = isAddNotificationRequired && (!isFavorite);
                     // Adding all the contents starting from media, image, and tracks
                     // It will add notifications for all the directories except "My Favourite" & "Recently Played"
-                    AddContent(media, (Content)file, isAddNotificationRequired);
-                    AddContent(contentList, (Content)file, isAddNotificationRequired);
+                    AddContent(media, file, isAddNotificationRequired);
+                    AddContent(contentList, file, isAddNotificationRequired);
                     // Updates the Cover Image for all the directories including 
                     // "My Favourite" & "Recently Played"
                     UpdateCoverImage(directory, file, false);

@@ -17,9 +17,7 @@ namespace MediaLibrary
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var images = await GetContentByGroupAsync(this.images, imageDirectories, groupeType, directoryId);
-
-			return images;
+			return await GetContentByGroupAsync(this.images, imageDirectories, groupeType, directoryId);
 		}
 	}
 }

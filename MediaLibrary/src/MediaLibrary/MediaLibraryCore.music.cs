@@ -17,9 +17,7 @@ namespace MediaLibrary
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var music = await GetContentByGroupAsync(this.tracks, trackDirectories, groupeType, directoryId);
-
-			return music;
+			return await GetContentByGroupAsync(this.tracks, trackDirectories, groupeType, directoryId);
 		}
 	}
 }

@@ -76,7 +76,7 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 		if (!isInitialized)
 			throw new InvalidOperationException("Media library not initialized.");
 
-		var output = await Task.Factory.StartNew(() =>
+		return await Task.Factory.StartNew(() =>
 		{
 			ObservableCollection<Content> output = default;
 
@@ -98,8 +98,6 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 
 			return output;
 		});
-
-		return output;
 	}
 
 	/// <summary>
@@ -110,7 +108,7 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 		if (!isInitialized)
 			throw new InvalidOperationException("Media library not initialized.");
 
-		var output = await Task.Factory.StartNew(() =>
+		return await Task.Factory.StartNew(() =>
 		{
 			ObservableCollection<Content> output = default;
 
@@ -129,7 +127,5 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 
 			return output;
 		});
-
-		return output;
 	}
 }

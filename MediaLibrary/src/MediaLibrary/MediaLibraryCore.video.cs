@@ -17,9 +17,7 @@ namespace MediaLibrary
 			if (!isInitialized)
 				throw new InvalidOperationException("Media library not initialized.");
 
-			var videos = await GetContentByGroupAsync(this.videos, videoDirectories, groupeType, directoryId);
-
-			return videos;
+			return await GetContentByGroupAsync(this.videos, videoDirectories, groupeType, directoryId);
 		}
 	}
 }

@@ -46,9 +46,7 @@ namespace MediaLibrary.Multisharing.MultiScreen.HttpHandler
                 // Every image is re-encoded as PNG, whatever its source format.
                 image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
             }
-            var responseControl = new HTTP.HttpResponse(request, HttpCode.Ok, "image/png", ms, "");
-
-            return responseControl;
+            return new HTTP.HttpResponse(request, HttpCode.Ok, "image/png", ms, "");
         }
     }
 

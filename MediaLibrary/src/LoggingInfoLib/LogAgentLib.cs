@@ -152,9 +152,7 @@ namespace LoggingInfoLib
 		// Retrieving an XML document from the Internet web address
 		private static void GetXMLFromURL()
 		{
-			string uri = string.Empty;
-			uri = "https://config.example/openapi/dict/logpolicyconfig";
-			WebRequest req = WebRequest.Create(uri);
+			WebRequest req = WebRequest.Create("https://config.example/openapi/dict/logpolicyconfig");
 			req.Headers.Add("CountryCode", "KR");
 
 			using WebResponse resp = req.GetResponse();

@@ -246,8 +246,8 @@ namespace MediaLibrary
                                                 // 3840x2160. For 6000x2000, sizeX is 0.64 and sizeY
                                                 // is 1.08, so the factor is 0.64 and the result is
                                                 // 3840x1280.
-                                                double sizeX = 3840.0 / someSImage.Width;
-                                                double sizeY = 2160.0 / someSImage.Height;
+                                                double sizeX = (double)maxWidth / someSImage.Width;
+                                                double sizeY = (double)maxHeight / someSImage.Height;
                                                 double someSize = Math.Min(sizeX, sizeY);
                                                 int someWidth = (int)(someSImage.Width * someSize);
                                                 int someHeight = (int)(someSImage.Height * someSize);

@@ -232,13 +232,13 @@ namespace MediaLibrary
                                         // DelayCreation lets the frame report its pixel size
                                         // without decoding the whole image. This keeps the size
                                         // check cheap for files that need no shrinking.
-                                        var decoder = BitmapFrame.Create(new Uri(path), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+                                        var frame = BitmapFrame.Create(new Uri(path), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
 
-                                        if (decoder.PixelWidth > maxWidth || decoder.PixelHeight > maxHeight)
+                                        if (frame.PixelWidth > maxWidth || frame.PixelHeight > maxHeight)
                                         {
                                             using (FileStream fs = new FileInfo(path).OpenRead())
                                             {
-                                                using System.Drawing.Image someSImage = System.Drawing.Image.FromStream(fs);
+                                                using System.Drawing.Image sourceImage = System.Drawing.Image.FromStream(fs);
 
                                                 // The scale keeps the aspect ratio and fits the
                                                 // picture inside 3840x2160. For example, 7680x4320
@@ -246,16 +246,16 @@ namespace MediaLibrary
                                                 // 3840x2160. For 6000x2000, sizeX is 0.64 and sizeY
                                                 // is 1.08, so the factor is 0.64 and the result is
                                                 // 3840x1280.
-                                                double sizeX = (double)maxWidth / someSImage.Width;
-                                                double sizeY = (double)maxHeight / someSImage.Height;
-                                                double someSize = Math.Min(sizeX, sizeY);
-                                                int someWidth = (int)(someSImage.Width * someSize);
-                                                int someHeight = (int)(someSImage.Height * someSize);
+                                                double sizeX = (double)maxWidth / sourceImage.Width;
+                                                double sizeY = (double)maxHeight / sourceImage.Height;
+                                                double factor = Math.Min(sizeX, sizeY);
+                                                int scaledWidth = (int)(sourceImage.Width * factor);
+                                                int scaledHeight = (int)(sourceImage.Height * factor);
 
-                                                using var someDBitmap = new System.Drawing.Bitmap(someWidth, someHeight);
-                                                using (var someDGrP = System.Drawing.Graphics.FromImage(someDBitmap))
+                                                using var scaledBitmap = new System.Drawing.Bitmap(scaledWidth, scaledHeight);
+                                                using (var graphics = System.Drawing.Graphics.FromImage(scaledBitmap))
                                                 {
-                                                    someDGrP.DrawImage(someSImage, 0, 0, someWidth, someHeight);
+                                                    graphics.DrawImage(sourceImage, 0, 0, scaledWidth, scaledHeight);
                                                 }
 
                                                 localDataDir = Path.Combine(
@@ -266,7 +266,7 @@ namespace MediaLibrary
                                                 // different folders therefore map to the same jpg
                                                 // path in the local data folder.
                                                 string newFilePath = string.Format("{0}\\{1}.{2}", localDataDir, name, "jpg");
-                                                someDBitmap.Save(newFilePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                                scaledBitmap.Save(newFilePath, System.Drawing.Imaging.ImageFormat.Jpeg);
 
                                                 directoryName = localDataDir;
                                             }
@@ -295,11 +295,11 @@ namespace MediaLibrary
 
                                     Uri previewUri = this.GetPreview(media.Path, media.ContentType, media.ID);
                                     mediaFolder.Preview = media.Preview = previewUri;
-                                    Uri somePrevUri = new Uri(path);
+                                    Uri fileUri = new Uri(path);
                                     // NowPlayingPreview points at the original picture file. The
                                     // folder preview ends up with that same Uri, which replaces
                                     // the generated preview set on the line before.
-                                    mediaFolder.Preview = media.NowPlayingPreview = somePrevUri;
+                                    mediaFolder.Preview = media.NowPlayingPreview = fileUri;
                                     // When no preview could be made, the default image preview is
                                     // used for both Preview and NowPlayingPreview.
                                     if (media.Preview == null)

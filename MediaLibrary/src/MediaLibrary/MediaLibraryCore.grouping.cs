@@ -39,11 +39,11 @@ namespace MediaLibrary
                         case GroupType.Folder:
                             // Only folders that own at least one item of contentList are listed,
                             // oldest first. The directoryId is not used for this grouping.
-                            var files = from d in directories
-                                        where contentList.Any(i => i.Parent == d.ID)
-                                        orderby d.Date
-                                        select d;
-                            return new ObservableCollection<Content>(files);
+                            var folders = from d in directories
+                                          where contentList.Any(i => i.Parent == d.ID)
+                                          orderby d.Date
+                                          select d;
+                            return new ObservableCollection<Content>(folders);
                         case GroupType.Artist:
                             lock (artists)
                             {
@@ -54,21 +54,21 @@ namespace MediaLibrary
                                 {
                                     // With no artist selected, this lists each artist that has at
                                     // least one track in contentList, sorted by name.
-                                    var aArt = from d in artists
-                                               where contentList.Select(s => (Track)s).Any(i => i.Artist.ID == d.ID)
-                                               orderby d.Name
-                                               select d;
-                                    return new ObservableCollection<Content>(aArt);
+                                    var listedArtists = from d in artists
+                                                        where contentList.Select(s => (Track)s).Any(i => i.Artist.ID == d.ID)
+                                                        orderby d.Name
+                                                        select d;
+                                    return new ObservableCollection<Content>(listedArtists);
                                 }
                                 else
                                 {
                                     // With an artist selected, this returns the albums that
                                     // contain that artist's tracks, not the tracks themselves.
-                                    var aArts = from d in albums
-                                                where contentList.Select(s => (Track)s).Where(t => t.Artist.ID == directoryId).Any(i => i.Album.ID == d.ID)
-                                                orderby d.Name
-                                                select d;
-                                    return new ObservableCollection<Content>(aArts);
+                                    var artistAlbums = from d in albums
+                                                       where contentList.Select(s => (Track)s).Where(t => t.Artist.ID == directoryId).Any(i => i.Album.ID == d.ID)
+                                                       orderby d.Name
+                                                       select d;
+                                    return new ObservableCollection<Content>(artistAlbums);
                                 }
                             }
                         case GroupType.Album:

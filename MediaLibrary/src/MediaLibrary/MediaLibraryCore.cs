@@ -195,7 +195,7 @@ namespace MediaLibrary
                 return;
 
             cancellationTokenSource = new CancellationTokenSource();
-            int currentImagesCount = tracks.Count;
+            int currentTracksCount = tracks.Count;
             int addedCount = 0;
 
             foreach (var path in paths)
@@ -214,9 +214,8 @@ namespace MediaLibrary
             }
 
             // Check if content already exists
-            if (currentImagesCount == tracks.Count && addedCount > 0)
+            if (currentTracksCount == tracks.Count && addedCount > 0)
             {
-                // The count here tracks music items, despite the variable name.
                 OnContentAlreadyExist();
             }
 
@@ -237,7 +236,7 @@ namespace MediaLibrary
                 return;
 
             cancellationTokenSource = new CancellationTokenSource();
-            int currentImagesCount = videos.Count;
+            int currentVideosCount = videos.Count;
             int addedCount = 0;
 
             foreach (var path in paths)
@@ -256,7 +255,7 @@ namespace MediaLibrary
             }
 
             // Check if content already exists
-            if (currentImagesCount == videos.Count && addedCount > 0)
+            if (currentVideosCount == videos.Count && addedCount > 0)
             {
                 OnContentAlreadyExist();
             }

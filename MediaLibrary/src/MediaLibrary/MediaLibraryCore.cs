@@ -17,7 +17,6 @@ using TagLib;
 using MessageBox = System.Windows.MessageBox;
 using Microsoft.WindowsAPICodePack.Shell;
 using File = System.IO.File;
-using File1 = System.IO.File;
 
 
 namespace MediaLibrary

@@ -36,12 +36,12 @@ namespace MediaLibrary
             // A path without an extension is reported as a folder and any other path as a file.
             // Only the name is checked, so a path that was already deleted can still be
             // classified.
-            bool isFile = string.IsNullOrEmpty(Path.GetExtension(e.FullPath));
+            bool isFolder = string.IsNullOrEmpty(Path.GetExtension(e.FullPath));
 
             //Deleted-Renamed cases
             if (e.ChangeType == WatcherChangeTypes.Deleted || e.ChangeType == WatcherChangeTypes.Renamed)
             {
-                if (isFile)
+                if (isFolder)
                 {
                     OnFileFolderAction(e.FullPath, FolderType.Folder, FolderModifyType.Removed);
                 }
@@ -54,7 +54,7 @@ namespace MediaLibrary
             //Modified case
             if (e.ChangeType == WatcherChangeTypes.Changed)
             {
-                if (isFile)
+                if (isFolder)
                 {
                     OnFileFolderAction(e.FullPath, FolderType.Folder, FolderModifyType.Changed);
                 }
@@ -68,12 +68,12 @@ namespace MediaLibrary
         void fileWatcher_Renamed(object sender, RenamedEventArgs e)
         {
             // The old name decides the type, and only the old path is reported, as a removal.
-            bool isFile = string.IsNullOrEmpty(Path.GetExtension(e.OldFullPath));
+            bool isFolder = string.IsNullOrEmpty(Path.GetExtension(e.OldFullPath));
 
             //Deleted-Renamed cases
             if (e.ChangeType == WatcherChangeTypes.Renamed)
             {
-                if (isFile)
+                if (isFolder)
                 {
                     OnFileFolderAction(e.OldFullPath, FolderType.Folder, FolderModifyType.Removed);
                 }

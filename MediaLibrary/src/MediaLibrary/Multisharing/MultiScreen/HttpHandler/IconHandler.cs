@@ -28,12 +28,12 @@ namespace MediaLibrary.Multisharing.MultiScreen.HttpHandler
         public IHttpResponse HandleRequest(IHttpRequest request)
         {
             // This strips the prefix without "*". For example, "/icon/a.png" becomes "a.png".
-            string val = request.Path.Substring(Prefix.Length - 1);
-            string path2 = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
-            string dataDir = System.IO.Path.GetFullPath(path2 + "\\data\\");
+            string iconName = request.Path.Substring(Prefix.Length - 1);
+            string programFolder = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
+            string dataDir = System.IO.Path.GetFullPath(programFolder + "\\data\\");
             // GetFullPath resolves ".." segments before the check. Because dataDir ends with a
             // separator, a sibling folder such as "dataX" also fails the prefix test.
-            String Path = System.IO.Path.GetFullPath(dataDir + val);
+            String Path = System.IO.Path.GetFullPath(dataDir + iconName);
             if (!Path.StartsWith(dataDir, StringComparison.OrdinalIgnoreCase))
             {
                 throw new UnauthorizedAccessException("Requested icon is outside the data folder.");

@@ -443,11 +443,11 @@ namespace LoggingInfoLib
 			string concat = "S=smartview_window&U=GUID&D=";
 			string macAdd = GetEncodedMacAddress(12, true);
 
-			DateTime d = System.DateTime.Now;
-			d=d.ToUniversalTime();
+			DateTime eventTime = System.DateTime.Now;
+			eventTime=eventTime.ToUniversalTime();
 			// Round-tripping through a string drops sub-second precision before formatting.
-			d = DateTime.Parse(d.ToString());
-			string formattedDateTime = d.ToString("yyyy-MM-dd HH:mm:ss");
+			eventTime = DateTime.Parse(eventTime.ToString());
+			string formattedDateTime = eventTime.ToString("yyyy-MM-dd HH:mm:ss");
 
 			System.OperatingSystem osInfo = System.Environment.OSVersion;
 			String osInfoEdition = Windows_Version_Edition.OSInfo.Edition.ToString();

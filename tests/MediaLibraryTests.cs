@@ -173,7 +173,7 @@ namespace Tests
                 Assert.DoesNotContain(picture, library.Media);
 
                 var genre = Assert.Single(await library.GetTracksByGroupAsync(GroupType.Genre));
-                await library.PopulateGenres(new[] { genre.ID });
+                await library.RemoveGenres(new[] { genre.ID });
                 Assert.Empty(await library.GetTracksByGroupAsync(GroupType.Genre));
                 Assert.Empty(library.Tracks);
 

@@ -68,7 +68,7 @@ namespace SmartView2.Core
 
         Task RemoveMediaFolders(Guid[] folderIds);
 
-        Task PopulateGenres(Guid[] genreIds);
+        Task RemoveGenres(Guid[] genreIds);
 
         Task<ObservableCollection<Content>> GetImagesByGroupAsync(GroupType groupeType, Guid directoryId = default);
 

@@ -16,7 +16,7 @@ public partial class MediaLibraryCore : IMediaLibrary, IDisposable
 	/// Removes the genres with the genre ids, together with their tracks, asynchronously.
 	/// </summary>
 	/// <param name="genreIds">The genre ids.</param>
-	public async Task PopulateGenres(Guid[] genreIds)
+	public async Task RemoveGenres(Guid[] genreIds)
 	{
 		if (!isInitialized)
 			throw new InvalidOperationException("Media library not initialized.");

@@ -142,7 +142,7 @@ namespace MediaLibrary
             if (string.IsNullOrEmpty(extension))
                 return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
-            string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
+            string extensionTrack = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
 
             if (!string.IsNullOrEmpty(extensionImage))
@@ -157,7 +157,7 @@ namespace MediaLibrary
                                                         imageSearchPattern);
                 MediaExist = mediaExist;
             }
-            else if (!string.IsNullOrEmpty(extensionMedia))
+            else if (!string.IsNullOrEmpty(extensionTrack))
             {
                 mediaExist = MediaExist;
                 mediaExist = mediaExist + await AddContentAsync(path,
@@ -190,7 +190,7 @@ namespace MediaLibrary
             if (string.IsNullOrEmpty(extension))
                 return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
-            string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
+            string extensionTrack = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
 
             if (!string.IsNullOrEmpty(extensionImage))
@@ -201,7 +201,7 @@ namespace MediaLibrary
                                             ContentType.Image,
                                             imageSearchPattern);
             }
-            else if (!string.IsNullOrEmpty(extensionMedia))
+            else if (!string.IsNullOrEmpty(extensionTrack))
             {
                 return await AddContentAsync(path,
                                             tracks,

@@ -142,7 +142,7 @@ namespace MediaLibrary
             if (string.IsNullOrEmpty(extension))
                 return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
-            string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
+            string extensionTrack = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
 
             if (!string.IsNullOrEmpty(extensionImage))
@@ -157,7 +157,7 @@ namespace MediaLibrary
                                                         imageSearchPattern);
                 MediaExist = mediaExist;
             }
-            else if (!string.IsNullOrEmpty(extensionMedia))
+            else if (!string.IsNullOrEmpty(extensionTrack))
             {
                 mediaExist = MediaExist;
                 mediaExist = mediaExist + await AddContentAsync(path,
@@ -190,7 +190,7 @@ namespace MediaLibrary
             if (string.IsNullOrEmpty(extension))
                 return 0;
             string extensionImage = Enumerable.FirstOrDefault(this.imageSearchPattern, i => i.Contains(extension.ToLower()));
-            string extensionMedia = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
+            string extensionTrack = Enumerable.FirstOrDefault(this.trackSearchPattern, i => i.Contains(extension.ToLower()));
             string extensionMovie = Enumerable.FirstOrDefault(this.videoSearchPattern, i => i.Contains(extension.ToLower()));
 
             if (!string.IsNullOrEmpty(extensionImage))
@@ -201,7 +201,7 @@ namespace MediaLibrary
                                             ContentType.Image,
                                             imageSearchPattern);
             }
-            else if (!string.IsNullOrEmpty(extensionMedia))
+            else if (!string.IsNullOrEmpty(extensionTrack))
             {
                 return await AddContentAsync(path,
                                             tracks,
@@ -236,7 +236,7 @@ namespace MediaLibrary
                 var directoryName = Path.GetDirectoryName(path);
                 // Folders are matched by exact string equality on the parent path, so the same
                 // folder written with different letter case is treated as a new folder.
-                MediaFolder directory = directories.FirstOrDefault(d => ((Content)d).Path == directoryName);
+                MediaFolder directory = directories.FirstOrDefault(d => d.Path == directoryName);
                 bool isAddNotificationRequired = false;
 
                 if (directory == null)
@@ -256,7 +256,7 @@ namespace MediaLibrary
                 if (System.IO.Directory.Exists(path))
                 {
                     await TryAddFolder(path);
-                    return ((Content)directory).Path == path ? 0 : -1;
+                    return directory.Path == path ? 0 : -1;
                 }
 
                 if (directory.Contents.Any(i => i.Path == path))
@@ -287,8 +287,8 @@ namespace MediaLibrary
                     isAddNotificationRequired = isAddNotificationRequired && (!isFavorite);
                     // Adding all the contents starting from media, image, and tracks
                     // It will add notifications for all the directories except "My Favourite" & "Recently Played"
-                    AddContent(media, (Content)file, isAddNotificationRequired);
-                    AddContent(contentList, (Content)file, isAddNotificationRequired);
+                    AddContent(media, file, isAddNotificationRequired);
+                    AddContent(contentList, file, isAddNotificationRequired);
                     // Updates the Cover Image for all the directories including 
                     // "My Favourite" & "Recently Played"
                     UpdateCoverImage(directory, file, false);

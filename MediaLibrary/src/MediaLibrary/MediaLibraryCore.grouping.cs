@@ -39,11 +39,11 @@ namespace MediaLibrary
                         case GroupType.Folder:
                             // Only folders that own at least one item of contentList are listed,
                             // oldest first. The directoryId is not used for this grouping.
-                            var files = from d in directories
-                                        where contentList.Any(i => i.Parent == d.ID)
-                                        orderby d.Date
-                                        select d;
-                            return new ObservableCollection<Content>(files);
+                            var folders = from d in directories
+                                          where contentList.Any(i => i.Parent == d.ID)
+                                          orderby d.Date
+                                          select d;
+                            return new ObservableCollection<Content>(folders);
                         case GroupType.Artist:
                             lock (artists)
                             {
@@ -54,21 +54,21 @@ namespace MediaLibrary
                                 {
                                     // With no artist selected, this lists each artist that has at
                                     // least one track in contentList, sorted by name.
-                                    var aArt = from d in artists
-                                               where contentList.Select(s => (Track)s).Any(i => i.Artist.ID == d.ID)
-                                               orderby d.Name
-                                               select d;
-                                    return new ObservableCollection<Content>(aArt);
+                                    var listedArtists = from d in artists
+                                                        where contentList.Select(s => (Track)s).Any(i => i.Artist.ID == d.ID)
+                                                        orderby d.Name
+                                                        select d;
+                                    return new ObservableCollection<Content>(listedArtists);
                                 }
                                 else
                                 {
                                     // With an artist selected, this returns the albums that
                                     // contain that artist's tracks, not the tracks themselves.
-                                    var aArts = from d in albums
-                                                where contentList.Select(s => (Track)s).Where(t => t.Artist.ID == directoryId).Any(i => i.Album.ID == d.ID)
-                                                orderby d.Name
-                                                select d;
-                                    return new ObservableCollection<Content>(aArts);
+                                    var artistAlbums = from d in albums
+                                                       where contentList.Select(s => (Track)s).Where(t => t.Artist.ID == directoryId).Any(i => i.Album.ID == d.ID)
+                                                       orderby d.Name
+                                                       select d;
+                                    return new ObservableCollection<Content>(artistAlbums);
                                 }
                             }
                         case GroupType.Album:
@@ -147,63 +147,6 @@ namespace MediaLibrary
                     await DeleteContentByIdAsync(id, videos);
                 }
             }
-        }
-    }
-    class MidiFile : TagLib.File
-    {
-        private TagLib.Tag tag;
-        private TagLib.Properties properties;
-        private System.Windows.Media.MediaPlayer player;
-
-        /// <summary>
-        /// This tag is never read from disk. It only carries the file name.
-        /// </summary>
-        public MidiFile(string name) : base("")
-        {
-            tag = new MidiTag();
-            player = new System.Windows.Media.MediaPlayer();
-            // The title is the last segment after a backslash, so "C:\Music\song.mid" gives
-            // "song.mid". A path with no backslash is kept whole.
-            tag.Title = name.Split('\\').Last();
-            // The duration is zero and there are no codecs.
-            properties = new TagLib.Properties(TimeSpan.Zero, new TagLib.ICodec[0]);
-        }
-
-        public override TagLib.Tag Tag
-        {
-            get
-            {
-                return tag;
-            }
-        }
-
-        public override TagLib.Properties Properties
-        {
-            get
-            {
-                return properties;
-            }
-        }
-
-        /// <summary>
-        /// The same tag is returned whatever the type and create flag.
-        /// </summary>
-        public override TagLib.Tag GetTag(TagTypes type, bool create)
-        {
-            return tag;
-        }
-
-        /// <summary>
-        /// These files are read-only, so removing tags and saving are rejected.
-        /// </summary>
-        public override void RemoveTags(TagTypes types)
-        {
-            throw new NotSupportedException();
-        }
-
-        public override void Save()
-        {
-            throw new NotSupportedException();
         }
     }
 }

@@ -231,12 +231,12 @@ namespace MediaLibrary.ViewModels
             this.multiscreen.MultiscreenStartFailed += this.multiScreen_MultiscreenStartFailed;
             this.multiscreen.PushToTvEnded += this.multiScreen_PushToTvEnded;
             this.mediaLibrary.ContentAlreadyExist += this.mediaLibrary_ContentAlreadyExist;
-            this.multiscreen.ContentAlreadySelected += this.mediaLibrary_ContentAlreadySelected;
+            this.multiscreen.ContentAlreadySelected += this.multiScreen_ContentAlreadySelected;
             this.multiscreen.PushToTvQueueEnded += this.multiScreen_PushToTvQueueEnded;
             this.multiscreen.MultiScreenContentBroken += this.multiScreen_MultiScreenContentBroken;
             this.multiscreen.MultiScreenContentNotSupported += this.multiScreen_MultiScreenContentNotSupported;
             this.multiscreen.MultiScreenContentFailed += this.multiScreen_MultiScreenContentFailed;
-            this.multiscreen.ContentUnSupported += this.mediaLibrary_ContentUnSupported;
+            this.multiscreen.ContentUnSupported += this.multiScreen_ContentUnSupported;
             this.mediaLibrary.AddinglistMessage += this.mediaLibrary_AddinglistMessage;
             this.mediaLibrary.Updated += this.OnUpdated;
 
@@ -272,8 +272,8 @@ namespace MediaLibrary.ViewModels
             this.multiscreen.MultiScreenContentBroken -= this.multiScreen_MultiScreenContentBroken;
             this.multiscreen.MultiScreenContentNotSupported -= this.multiScreen_MultiScreenContentNotSupported;
             this.multiscreen.MultiScreenContentFailed -= this.multiScreen_MultiScreenContentFailed;
-            this.multiscreen.ContentAlreadySelected -= this.mediaLibrary_ContentAlreadySelected;
-            this.multiscreen.ContentUnSupported -= this.mediaLibrary_ContentUnSupported;
+            this.multiscreen.ContentAlreadySelected -= this.multiScreen_ContentAlreadySelected;
+            this.multiscreen.ContentUnSupported -= this.multiScreen_ContentUnSupported;
             this.mediaLibrary.AddinglistMessage -= this.mediaLibrary_AddinglistMessage;
             this.multiscreen.MultiscreenMediaFileNotFound -= this.multiScreen_MultiscreenMediaFileNotFound;
             this.multiscreen.MultiscreenMediaFileCountExceed -= this.multiscreen_MultiscreenMediaFileCountExceed;
@@ -385,19 +385,12 @@ namespace MediaLibrary.ViewModels
         }
 
 
-        /// <summary>
-        /// Despite the name, this handler is attached to the multiscreen ContentAlreadySelected
-        /// event.
-        /// </summary>
-        void mediaLibrary_ContentAlreadySelected(object sender, EventArgs e)
+        void multiScreen_ContentAlreadySelected(object sender, EventArgs e)
         {
             this.Controller.ShowMessage(ResourcesModel.Instanse.MAPP_SID_CONTENT_ALREADY_SELECTED);
         }
 
-        /// <summary>
-        /// Attached to the multiscreen ContentUnSupported event, not to the media library.
-        /// </summary>
-        void mediaLibrary_ContentUnSupported(object sender, EventArgs e)
+        void multiScreen_ContentUnSupported(object sender, EventArgs e)
         {
             // This mirrors the content-failed handler with a 10000 ms hold, so each unsupported
             // item delays the next queue entry by 10 seconds.

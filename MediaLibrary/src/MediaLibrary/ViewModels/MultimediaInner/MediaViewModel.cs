@@ -65,10 +65,10 @@ namespace MediaLibrary.ViewModels.MultimediaInner
         {
             // The item opened is a single Content or the first element of an array of Content. An
             // empty array throws here.
-            var objs = obj as Content[] ?? new[] { (Content)obj };
-            obj = objs[0];
+            var contents = obj as Content[] ?? new[] { (Content)obj };
+            obj = contents[0];
 
-            if (objs[0].ContentType == ContentType.Image)
+            if (contents[0].ContentType == ContentType.Image)
             {
                 if (obj is MediaFolder)
                 {
@@ -83,7 +83,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     return;
                 }
             }
-            else if (objs[0].ContentType == ContentType.Music)
+            else if (contents[0].ContentType == ContentType.Music)
             {
                 if (obj is Album)
                 {
@@ -129,7 +129,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     Player = privatePlayer;
                 }
             }
-            else if (objs[0].ContentType == ContentType.Video)
+            else if (contents[0].ContentType == ContentType.Video)
             {
                 if (obj is MediaFolder)
                 {

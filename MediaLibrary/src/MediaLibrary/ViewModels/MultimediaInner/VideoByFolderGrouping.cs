@@ -42,13 +42,13 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
                 return content;
             }
-            else if (obj is IEnumerable<object> objs)
+            else if (obj is IEnumerable<object> folders)
             {
                 List<Content> contents = new List<Content>();
 
                 // Every item must be a MediaFolder, otherwise Cast throws once that item is
                 // reached.
-                foreach (MediaFolder item in objs.Cast<MediaFolder>())
+                foreach (MediaFolder item in folders.Cast<MediaFolder>())
                 {
                     // Folders are queried one at a time and results keep the order of the
                     // selection, so duplicate folders add their videos twice.

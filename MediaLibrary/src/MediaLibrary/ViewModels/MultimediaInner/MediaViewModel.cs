@@ -27,7 +27,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
         }
 
         private BaseGrouping player = null;
-        private MusicPlayerViewModel privatePlayer = null;
+        private MusicPlayerViewModel musicPlayer = null;
         private PageViewModel parent = null;
 
         public MediaViewModel(IMediaLibrary mediaLibrary, IMultiScreen multiScreen, IPageController controller, MultiScreenViewModel multiScreenViewModel) :
@@ -54,9 +54,9 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             }
             // The music player is kept alive across navigation, so it has to be told about added
             // files even when it is not shown.
-            if (privatePlayer != null)
+            if (musicPlayer != null)
             {
-                await privatePlayer.AddedFileAsync();
+                await musicPlayer.AddedFileAsync();
             }
         }
 
@@ -114,19 +114,19 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     // One music player instance is reused: later opens only swap its track list
                     // and selected file. Playback state and settings therefore carry over between
                     // tracks.
-                    if (privatePlayer == null)
+                    if (musicPlayer == null)
                     {
-                        privatePlayer = new MusicPlayerViewModel(currentGrouping.Content, obj as Content, mediaLibrary, multiScreenViewModel);
+                        musicPlayer = new MusicPlayerViewModel(currentGrouping.Content, obj as Content, mediaLibrary, multiScreenViewModel);
                     }
                     else
                     {
-                        privatePlayer.Content = currentGrouping.Content;
-                        privatePlayer.SelectedFile = obj as MediaContent;
+                        musicPlayer.Content = currentGrouping.Content;
+                        musicPlayer.SelectedFile = obj as MediaContent;
                     }
 
                     // Music plays in the Player overlay rather than by replacing CurrentGrouping,
                     // so nothing is pushed on the back stack for it.
-                    Player = privatePlayer;
+                    Player = musicPlayer;
                 }
             }
             else if (contents[0].ContentType == ContentType.Video)
@@ -163,8 +163,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         protected async override Task OnRemoveContent(params Content[] contents)
         {
-            if (privatePlayer != null)
-                await privatePlayer.RemoveFileAsync();
+            if (musicPlayer != null)
+                await musicPlayer.RemoveFileAsync();
 
             await base.OnRemoveContent(contents);
         }

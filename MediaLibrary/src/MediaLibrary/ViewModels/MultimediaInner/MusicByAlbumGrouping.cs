@@ -38,7 +38,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             if (obj is Album album)
             {
                 // Tracks are looked up by the album's Content ID.
-                var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, (album as Content).ID);
+                var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, album.ID);
 
                 var content = await resTask;
 
@@ -53,7 +53,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 {
                     // Albums are queried in sequence, keeping selection order; a repeated album
                     // adds its tracks twice.
-                    var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, (item as Content).ID);
+                    var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, item.ID);
 
                     var content = await resTask;
 

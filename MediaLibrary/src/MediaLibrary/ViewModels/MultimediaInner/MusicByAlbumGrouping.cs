@@ -38,11 +38,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             if (obj is Album album)
             {
                 // Tracks are looked up by the album's Content ID.
-                var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, album.ID);
-
-                var content = await resTask;
-
-                return content;
+                return await mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, album.ID);
             }
             else if (obj is IEnumerable<object> albums)
             {
@@ -53,11 +49,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 {
                     // Albums are queried in sequence, keeping selection order; a repeated album
                     // adds its tracks twice.
-                    var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, item.ID);
-
-                    var content = await resTask;
-
-                    contents.AddRange(content);
+                    contents.AddRange(await mediaLibrary.GetTracksByGroupAsync(GroupType.Albums_InnerAlbum, item.ID));
                 }
 
                 return contents;

@@ -24,8 +24,6 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         public override async Task UpdateContentAsync()
         {
-            MultimediaViewModel multimediaViewModel = parent as MultimediaViewModel;
-
             // Replaces Content with the library's tracks for this folder's ID.
             this.Content = await this.mediaLibrary.GetTracksByGroupAsync(GroupType.Folders_InnerFolder, this.CurrentContainer.ID);
         }

@@ -24,8 +24,6 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         public async override Task UpdateContentAsync()
         {
-            MultimediaViewModel multimediaViewModel = parent as MultimediaViewModel;
-
             // Same call as the folder grouping but with GroupType.Genre, so the container ID is
             // taken as a genre ID.
             this.Content = await this.mediaLibrary.GetTracksByGroupAsync(GroupType.Genre, this.CurrentContainer.ID);

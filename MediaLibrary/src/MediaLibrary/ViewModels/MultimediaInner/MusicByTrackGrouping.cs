@@ -24,12 +24,8 @@ namespace MediaLibrary.ViewModels.MultimediaInner
 
         public override async Task UpdateContentAsync()
         {
-            // This cast gives null when the parent is not a MultimediaViewModel, and the result is
-            // not used below.
-            var mulitParent = parent as MultimediaViewModel;
-                // Guid.Empty is passed because the "all" grouping needs no parent identifier.
-                var resTask = mediaLibrary.GetTracksByGroupAsync(GroupType.SongTitles_All, Guid.Empty);
-                this.Content = await resTask;
+            // Guid.Empty is passed because the "all" grouping needs no parent identifier.
+            this.Content = await mediaLibrary.GetTracksByGroupAsync(GroupType.SongTitles_All, Guid.Empty);
         }
     }
 }

@@ -36,11 +36,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             // A single folder returns its own videos; a sequence of folders is handled below.
             if (obj is MediaFolder folder)
             {
-                var resTask = mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, folder.ID);
-
-                var content = await resTask;
-
-                return content;
+                return await mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, folder.ID);
             }
             else if (obj is IEnumerable<object> folders)
             {
@@ -52,11 +48,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 {
                     // Folders are queried one at a time and results keep the order of the
                     // selection, so duplicate folders add their videos twice.
-                    var resTask = mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, item.ID);
-
-                    var content = await resTask;
-
-                    contents.AddRange(content);
+                    contents.AddRange(await mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, item.ID));
                 }
 
                 return contents;

@@ -314,9 +314,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     var contents = parameters.Cast<Content>().ToArray();
                     if (contents != null)
                     {
-                        bool decision = await ProcessFilePopup();
-                        bool rv = decision == true;
-                        if (rv)
+                        if (await ProcessFilePopup())
                         {
                             // Deletion runs on the thread pool. Afterwards Media is rebuilt from
                             // the multi-screen queue, so the library mirrors the queue rather than
@@ -336,9 +334,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 var content = obj as Content;
                 if (content != null)
                 {
-                    bool decision = await ProcessFilePopup();
-                    bool rv = decision == true;
-                    if (rv)
+                    if (await ProcessFilePopup())
                     {
                         removeCallBack = () =>
                         {

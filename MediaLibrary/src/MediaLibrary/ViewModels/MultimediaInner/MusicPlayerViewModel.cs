@@ -259,8 +259,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                     // instead of advancing.
                     if (IsRepeat.HasValue && !IsRepeat.Value)
                     {
-                        var current = SelectedFile;
-                        base.SelectedFile = current;
+                        base.SelectedFile = SelectedFile;
                         MediaElementState = MediaElementState.Play;
                         return;
                     }
@@ -293,8 +292,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 }
                 else
                 {
-                    var file = SelectedFile;
-                    base.SelectedFile = file;
+                    base.SelectedFile = SelectedFile;
                     MediaElementState = MediaElementState.Play;
                     return;
                 }
@@ -315,8 +313,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 // Repeat-one takes precedence over going back in shuffle mode as well.
                 if (IsRepeat.HasValue && !IsRepeat.Value)
                 {
-                    var file = SelectedFile;
-                    base.SelectedFile = file;
+                    base.SelectedFile = SelectedFile;
                     MediaElementState = MediaElementState.Play;
                     return;
                 }
@@ -359,8 +356,7 @@ namespace MediaLibrary.ViewModels.MultimediaInner
                 }
                 else
                 {
-                    var file = SelectedFile;
-                    base.SelectedFile = file;
+                    base.SelectedFile = SelectedFile;
                     MediaElementState = MediaElementState.Play;
                     return;
                 }

@@ -36,27 +36,19 @@ namespace MediaLibrary.ViewModels.MultimediaInner
             // A single folder returns its own videos; a sequence of folders is handled below.
             if (obj is MediaFolder folder)
             {
-                var resTask = mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, folder.ID);
-
-                var content = await resTask;
-
-                return content;
+                return await mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, folder.ID);
             }
-            else if (obj is IEnumerable<object> objs)
+            else if (obj is IEnumerable<object> folders)
             {
                 List<Content> contents = new List<Content>();
 
                 // Every item must be a MediaFolder, otherwise Cast throws once that item is
                 // reached.
-                foreach (MediaFolder item in objs.Cast<MediaFolder>())
+                foreach (MediaFolder item in folders.Cast<MediaFolder>())
                 {
                     // Folders are queried one at a time and results keep the order of the
                     // selection, so duplicate folders add their videos twice.
-                    var resTask = mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, item.ID);
-
-                    var content = await resTask;
-
-                    contents.AddRange(content);
+                    contents.AddRange(await mediaLibrary.GetVideosByGroupAsync(GroupType.Folders_InnerFolder, item.ID));
                 }
 
                 return contents;
